@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityGame.Core;
+
+namespace UnityGame.Utility.Adjuster
+{
+    /// <summary>
+    /// フッター要素をYアンカーで調整する
+    /// </summary>
+    public class AnchorFooter : MonoBehaviour
+    {
+        [SerializeField]
+        private float OffsetY = 250f;
+
+        private void Start()
+        {
+            if (ScreenUtility.IsIphone4())
+            {
+                return;
+            }
+
+            var y = ScreenUtility.GetDensity() * OffsetY;
+            var y_other = (1920f / Resolution.DefaultHeight) * y;
+            y = ScreenUtility.IsVerticallyLong() ? (1080f / Resolution.DefaultWidth) * y : y_other;
+            y = ScreenUtility.IsVerticallyLong() ? y + ScreenUtility.ScalingWidth((int)ScreenUtility.SafeAreaMarginFooter) : y;
+            gameObject.GetRectTransform().SetAnchoredPositionY(y);
+        }
+    }
+}
