@@ -17,5 +17,11 @@ namespace UnityGame.App
         public const int ReviewClearCount = 5;
         
         public static bool DisableAdInterstitial(int levelNo) => levelNo > 3;
+
+        public const string CodeVoiceimage = "voiceimage";
+        public const string CodeMedal = "medal";
+        public const string CodeTicketNormal = "ticket_normal";
+        public const string CodeTicketGold = "ticket_gold";
+        public const string CodeTicketExchange = "ticket_exchange";
     }
 }

@@ -205,7 +205,7 @@ namespace UnityGame.App.Scene
                             // re-enables cancel and ties the spin button back to video
                             // availability.
                             spinAct();
-                        },reward:true,() =>
+                        },closeAct:true,() =>
                         {
                             AdVideo.OnStream()?.Subscribe(x => _BtnSpin.interactable = x);
                             _BtnCancel.interactable = true;

@@ -78,7 +78,7 @@ namespace UnityGame.App.Action.Presenter
             }
             _BtnNext?.OnClickAsObservable().Where(_ => nextStageNo > 0).Take(1).Subscribe(_ =>
             {
-                Action act = () =>
+                System.Action act = () =>
                 {
                     Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
                     Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
@@ -95,7 +95,7 @@ namespace UnityGame.App.Action.Presenter
             }
             _BtnRoulette.OnClickAsObservable().ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(_ =>
             {
-                Action act = () =>
+                System.Action act = () =>
                 {
                     _BtnRoulette.interactable = false;
                     AdRectangle.Hide();
@@ -146,7 +146,7 @@ namespace UnityGame.App.Action.Presenter
                 if (hub._BtnRetry.HasComponent<SceneReload>()) { hub._BtnRetry.GetComponent<SceneReload>()._Disposable.Dispose(); }
                 hub._BtnHome.OnClickAsObservable().Take(1).ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(x =>
                 {
-                    Action act = () =>
+                    System.Action act = () =>
                     {
                         SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
                         Core.Singleton<SceneManager>.Instance.Change("Top");
@@ -158,7 +158,7 @@ namespace UnityGame.App.Action.Presenter
                 {
                     Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Retry, stage.LevelType, stage.LevelNo);
                     SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
-                    Action act = () =>
+                    System.Action act = () =>
                     {
                         Time.timeScale = 1.0f;
                         StartCoroutine(WaitLoadScene());

@@ -11,7 +11,6 @@ using UnityGame.Core.UI;
 using UnityEngine.Events;
 using UnityGame.Data;
 using UnityGame.App.Action.Player;
-using Analytics;
 using UnityEngine.SceneManagement;
 
 namespace UnityGame.App.Action.Presenter

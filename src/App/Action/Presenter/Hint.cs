@@ -160,7 +160,7 @@ namespace UnityGame.App.Action.Presenter
                 _BtnRetry.gameObject.SetActive(_Type == Type.GameOver);
 
                 //    4回に1回インタースティシャル広告表示
-                if(GameOver._ShowCount % 4 == 0 && IS.AdInterstitial._IsLoad)
+                if(GameOver._ShowCount % 4 == 0 && Ad.IS.AdInterstitial._IsLoad)
                 {
                     // The ad is shown when GameOver._ShowCount is 0, 4, 8 … and an interstitial is
                     // loaded. The count is only read here.
