@@ -67,8 +67,7 @@ namespace Tests
             _Back.Click();
             Host.Run(5);
             Assert.Equal(new[] { "Stage1" }, SceneManager.Instance._SceneList);
-            Assert.Null(Object.FindObjectOfType<Shop>());
-            Assert.NotNull(Object.FindObjectOfType<Stage>());
+            Assert.True(_Shop == null && p.Stage != null);
             Assert.False(UnityGame.Ad.IS.AdRectangle._IsHideAd);
             Assert.True(IronSource.BannerVisible);
         }

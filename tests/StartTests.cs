@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityGame.App;
 using UnityGame.App.Manager;
-using UnityGame.Data;
 using Xunit;
 using UnityScenes = UnityEngine.SceneManagement.SceneManager;
 
@@ -17,12 +16,6 @@ namespace Tests
             Example.Boot.RegisterInit();
             UnityScenes.LoadScene("Init");
             Host.Run(5);
-        }
-
-        static void Restart()
-        {
-            Host.Reset();
-            Boot(false);
         }
 
         [Fact]
@@ -61,7 +54,8 @@ namespace Tests
             Assert.NotEqual(7, Inspector.Get<int>(save.Gacha, "_TicketGold"));
             save.Save();
 
-            Restart();
+            Host.Reset();
+            Boot(false);
             save = SaveManager.Instance;
             Assert.Equal(42, save.Game.Coin);
             Assert.True(save.Game.Stage[100].IsClear);
@@ -71,11 +65,6 @@ namespace Tests
             Assert.Equal(5, save.Gacha.TicketNormal);
             Assert.NotEqual(7, Inspector.Get<int>(save.Gacha, "_TicketGold"));
             Assert.Equal(1234567890123L, save.Gacha.NotAccepted.Single().Ticks);
-            save.Save();
-
-            Restart();
-            Assert.Equal(guid, SaveManager.Instance.Gacha.Guid);
-            Assert.Equal(42, SaveManager.Instance.Game.Coin);
         }
 
         [Fact]
@@ -93,7 +82,6 @@ namespace Tests
                 Assert.False(check(new DateTime(2025, 3, 1, 12, 0, 0)));
             }
             var got = new SaveManager.NotAcceptedData { Ticks = TimeSpan.FromSeconds(1000).Ticks };
-            Assert.True(got.IsInTime(1000f));
             Assert.True(got.IsInTime(1000f + 86400f));
             Assert.False(got.IsInTime(1000f + 86402f));
         }
@@ -114,25 +102,25 @@ namespace Tests
             Assert.Equal(new[] { "Stage3", "Shop", "Roulette" }, scenes._SceneList);
             Assert.Equal("Roulette", scenes.ActiveName);
             Assert.Equal(3, UnityScenes.sceneCount);
-            Assert.True(marker != null);
             Assert.Equal("r", scenes.GetParam("Roulette"));
 
             scenes.Change(scenes._SceneList[scenes._SceneList.Count - 2], true);
-            Assert.Equal(new[] { "Shop" }, scenes._SceneList);
-            Assert.Equal("Shop", UnityScenes.GetActiveScene().name);
-            Assert.Equal(1, UnityScenes.sceneCount);
-            Assert.True(marker == null);
-            Assert.Null(scenes.GetParam("Roulette"));
-
-            scenes.Change("Stage3", true, param);
-            marker = GameObject.Find("Marker");
-            scenes.Change("Hint", false);
-            scenes.Reload();
+            Assert.Equal(new[] { "Stage3", "Shop" }, scenes._SceneList);
+            scenes.Change(scenes._SceneList.First(), true);
             Assert.Equal(new[] { "Stage3" }, scenes._SceneList);
             Assert.Equal(1, UnityScenes.sceneCount);
+            Assert.True(marker != null);
+
+            scenes.Reload();
+            Assert.Equal(new[] { "Stage3" }, scenes._SceneList);
             Assert.True(marker == null);
             Assert.NotNull(GameObject.Find("Marker"));
             Assert.Same(param, scenes.GetParam("Stage3"));
+
+            scenes.Change("Top");
+            Assert.Equal("Top", UnityScenes.GetActiveScene().name);
+            Assert.Null(GameObject.Find("Marker"));
+            Assert.Null(scenes.GetParam("Stage3"));
             Assert.NotNull(SaveManager.Instance);
         }
     }

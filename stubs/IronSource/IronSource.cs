@@ -11,6 +11,8 @@ public class IronSource
     public static int FailBannerLoads;
     /// <summary>Stand-in only: whether a banner is on screen.</summary>
     public static bool BannerVisible { get; private set; }
+    /// <summary>Stand-in only: the user closes rewarded videos before their reward.</summary>
+    public static bool SkipReward;
 
     static bool _Interstitial, _Rewarded;
     static readonly List<(int Frame, Action Act)> Pending = new List<(int, Action)>();
@@ -31,7 +33,7 @@ public class IronSource
         {
             Pending.Clear();
             FailBannerLoads = 0;
-            BannerVisible = _Interstitial = _Rewarded = false;
+            BannerVisible = _Interstitial = _Rewarded = SkipReward = false;
         };
     }
 
@@ -76,7 +78,7 @@ public class IronSource
 
     public void showRewardedVideo()
     {
-        if (_Rewarded) Later(IronSourceEvents.RewardedVideoWatched);
+        if (_Rewarded) Later(() => IronSourceEvents.RewardedVideoWatched(!SkipReward));
     }
 }
 
@@ -108,10 +110,10 @@ public static class IronSourceEvents
 
     internal static void Availability(bool available) => onRewardedVideoAvailabilityChangedEvent?.Invoke(available);
 
-    internal static void RewardedVideoWatched()
+    internal static void RewardedVideoWatched(bool rewarded)
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
-        onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement("DefaultRewardedVideo"));
+        if (rewarded) onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement("DefaultRewardedVideo"));
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 }

@@ -48,7 +48,11 @@ namespace UnityEngine
 
         public static event Action FrameStarting, Ticked, FrameEnded, Resetting;
 
-        static Host() => Reset();
+        static Host()
+        {
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+            Reset();
+        }
 
         public static void Reset()
         {

@@ -30,6 +30,14 @@ namespace UnityGame.App.Manager
         /// </summary>
         public void Change(string name, bool isSingle = true, object param = null)
         {
+            int below = _SceneList.IndexOf(name);
+            if (isSingle && below >= 0 && below < _SceneList.Count - 1)
+            {
+                // 下にあるシーンへ戻る: 上のシーンを閉じる
+                _SceneList.Skip(below + 1).ToList().ForEach(x => UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(x));
+                _SceneList.RemoveRange(below + 1, _SceneList.Count - below - 1);
+                return;
+            }
             if (isSingle)
             {
                 _SceneList.Clear();
@@ -46,6 +54,7 @@ namespace UnityGame.App.Manager
         public void Reload()
         {
             string name = _SceneList.First();
+            _SceneList.Clear();
             Change(name, true, GetParam(name));
         }
 

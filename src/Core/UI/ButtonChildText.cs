@@ -17,6 +17,7 @@ namespace UnityGame.Core.UI
             if (_Button == null && _CanvasGroup == null)
             {
                 Destroy(this);
+                return;
             }
             
             _Text = GetComponent<Text>();
