@@ -1,5 +1,6 @@
 // The short host: does Unity's part for the first scene, Init (its objects, the load, the frames), and no more.
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityGame.App.Manager;
 using UnityGame.Data;
@@ -25,13 +26,30 @@ namespace Example
         public static void Managers()
         {
             Keep<SaveManager>("SaveManager");
-            Inspector.Set(Keep<SoundManager>("SoundManager"), "_BgmCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            var sound = Keep<SoundManager>("SoundManager");
+            Inspector.Set(sound, "_BgmCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Clips(sound, "_PoolBgm", (int)SoundManager.Bgm.Clear + 1);
+            Clips(sound, "_PoolSe", (int)SoundManager.Se.BonusTicket + 1);
             Keep<SceneManager>("SceneManager");
             var data = Keep<DataManager>("DataManager");
             data._DataStage = Resources.Load<DataStage>("Data/DataStage");
             data._DataShop = Resources.Load<DataShop>("Data/DataShop");
             Inspector.Set(Keep<TextData>("TextData"), "_Json", Resources.Load<TextAsset>("Text"));
             Keep<TimeScaler>("TimeScaler");
+        }
+
+        /// <summary>Blank one-second clips in place of the game's sound files, one pool an id.</summary>
+        static void Clips(SoundManager sound, string field, int count)
+        {
+            var type = typeof(UnityGame.Core.SoundSystem).GetNestedType("SoundPool", BindingFlags.NonPublic);
+            var pools = Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                var pool = Activator.CreateInstance(type, true);
+                type.GetField("Clip").SetValue(pool, AudioClip.Create(field + i, 44100, 1, 44100, false));
+                pools.SetValue(pool, i);
+            }
+            Inspector.Set(sound, field, pools);
         }
 
         static T Keep<T>(string name) where T : Component

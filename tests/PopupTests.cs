@@ -22,13 +22,6 @@ namespace Tests
         static string Loaded => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
         /// <summary>Boot, with a BGM source for each SoundManager.Bgm as the Init scene's SoundManager has (Boot's has no clips).</summary>
-        static void BootWithBgm()
-        {
-            Boot();
-            var bgm = Inspector.Get<List<List<AudioSource>>>(SoundManager.Instance, "_Bgm");
-            for (int i = 0; i < 4; i++) bgm.Add(new List<AudioSource> { SoundManager.Instance.gameObject.AddComponent<AudioSource>() });
-        }
-
         [Fact]
         public void GameOverGivesWayToHintComesBackAndRevivesThePlayer()
         {
@@ -61,7 +54,7 @@ namespace Tests
         [Fact]
         public void GameClearSavesAndLeadsOnToTheNextStageRouletteAndShop()
         {
-            BootWithBgm();
+            Boot();
             int count = GameClear._ShowCount;
             Sprite plain = NewSprite();
             var p = LoadStage(3, q => Find(q.GameClear, "BtnRoulette").image.sprite = plain);
@@ -106,7 +99,7 @@ namespace Tests
         [Fact]
         public void GameClearAsksForAReviewAtTheFifthLateClearAndShowsAnInterstitialEverySecond()
         {
-            BootWithBgm();
+            Boot();
             int count = GameClear._ShowCount, target = System.Math.Max(count + 2, 5);
             bool asked = false;
             while (count < target)

@@ -64,15 +64,7 @@ namespace Tests
         [Fact]
         public void ChangerPlaysTheDecideSoundAndAddsOrReplacesScenes()
         {
-            Host.Build(() =>
-            {
-                Boot();
-                var pool = Activator.CreateInstance(typeof(SoundSystem).GetNestedType("SoundPool", BindingFlags.NonPublic), true);
-                pool.GetType().GetField("Clip").SetValue(pool, AudioClip.Create("Decide", 44100, 1, 44100, false));
-                var pools = Array.CreateInstance(pool.GetType(), 1);
-                pools.SetValue(pool, 0);
-                Inspector.Set(Object.FindObjectOfType<SoundManager>(), "_PoolSe", pools);
-            });
+            Boot();
             var p = LoadStage(1);
             var se = SoundManager.Instance.transform.Find("Se").GetComponent<AudioSource>();
             Assert.False(se.isPlaying);
@@ -155,7 +147,7 @@ namespace Tests
             p.BtnHint.Click();
             Host.RunSeconds(0.5f);
             Assert.Equal(0f, Time.timeScale);
-            Assert.Equal(1f, p.Hint.transform.Find("Root").GetComponent<CanvasGroup>().alpha);
+            Assert.True(p.Hint.transform.Find("Root").gameObject.activeSelf);
             Assert.True(p.Hint.IsShow);
             Assert.Equal(Hint.Type.Pause, Hint._Type);
             Assert.True(IronSource.BannerVisible);

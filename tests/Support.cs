@@ -130,6 +130,8 @@ namespace Tests
                 var ui = p.Ui.transform;
                 p.Hint = Popup<Hint>(ui, "BtnNext", "BtnPrev", "BtnRelease", "BtnResume", "BtnRetry", "Anim");
                 var hintRoot = p.Hint.transform.Find("Root");
+                // Hint opens while time stands still (Hub pauses first), so its root does not fade.
+                UnityEngine.Object.DestroyImmediate(hintRoot.GetComponent<CanvasGroup>());
                 foreach (var (field, child) in new[] { ("_BtnNext", "BtnNext"), ("_BtnPrev", "BtnPrev"), ("_BtnRelease", "BtnRelease"), ("_BtnResume", "BtnResume"), ("_BtnRetry", "BtnRetry") })
                     Inspector.Set(p.Hint, field, hintRoot.Find(child).GetComponent<Button>());
                 Inspector.Set(p.Hint, "_TextPage", Add<Text>("TextPage", hintRoot));

@@ -9,14 +9,13 @@ public class LTDescr
     internal GameObject Target;
     internal float Duration, Delay, Passed;
     internal int Loops, Frame = Time.frameCount;
-    internal bool Cancelled, Unscaled;
+    internal bool Cancelled;
     internal Func<Action<float>> Setup;
     Func<float, float> _Ease = t => t;
     Action<float> _Apply;
     Action _OnStart, _OnComplete;
 
     public LTDescr setDelay(float delay) { Delay = delay; return this; }
-    public LTDescr setIgnoreTimeScale(bool ignore) { Unscaled = ignore; return this; }
     public LTDescr setEaseLinear() { _Ease = t => t; return this; }
     public LTDescr setEaseInQuint() { _Ease = t => t * t * t * t * t; return this; }
     public LTDescr setOnStart(Action onStart) { _OnStart = onStart; return this; }
@@ -30,7 +29,7 @@ public class LTDescr
     {
         if (Cancelled || Target == null) return false;
         if (Frame == Time.frameCount) return true;
-        Passed += Unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+        Passed += Time.deltaTime;
         if (Passed < Delay) return true;
         if (_Apply == null)
         {

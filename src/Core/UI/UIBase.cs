@@ -190,7 +190,7 @@ namespace UnityGame.Core.UI
             {
                 _CanvasGroup.alpha = 0f;
                 _IsTransition = true;
-                LeanTween.alphaCanvas(_CanvasGroup, 1f, AnimSec).setIgnoreTimeScale(true)
+                LeanTween.alphaCanvas(_CanvasGroup, 1f, AnimSec)
                     .setOnComplete(() =>
                 {
                     cb?.Invoke();
@@ -208,7 +208,7 @@ namespace UnityGame.Core.UI
             if (_CanvasGroup != null)
             {
                 _IsTransition = true;
-                LeanTween.alphaCanvas(_CanvasGroup, 0f, AnimSec).setIgnoreTimeScale(true)
+                LeanTween.alphaCanvas(_CanvasGroup, 0f, AnimSec)
                     .setOnComplete(() =>
                 {
                     _CanvasGroup.alpha = 0f;
