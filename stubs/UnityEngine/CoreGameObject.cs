@@ -112,7 +112,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => _All.FirstOrDefault(g => !g._Destroyed && !g.IsAsset && g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject Find(string name) => _All.FirstOrDefault(g => !g._Destroyed && !g.IsAsset && g.name == name && g.activeInHierarchy);
     }
 
@@ -168,7 +167,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine._Done = true; }
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, routine);
         public void StopAllCoroutines() => Host.StopCoroutines(this, null);
-        public static void print(object message) => Console.WriteLine(message);
     }
 
     public class YieldInstruction { }
@@ -189,27 +187,5 @@ namespace UnityEngine
     {
         internal float _Seconds;
         public WaitForSeconds(float seconds) { _Seconds = seconds; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _Predicate;
-        public WaitUntil(Func<bool> predicate) { _Predicate = predicate; }
-        public override bool keepWaiting => !_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _Predicate;
-        public WaitWhile(Func<bool> predicate) { _Predicate = predicate; }
-        public override bool keepWaiting => _Predicate();
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -288,7 +287,7 @@ namespace UnityEngine
             if (!more) { co._Done = true; return; }
             co._Wait = co._Routine.Current;
             if (co._Wait is WaitForSeconds w) co._WakeTime = Time.time + w._Seconds;
-            else if (co._Wait is IEnumerator nested && co._Wait is not CustomYieldInstruction) co._Wait = StartCoroutine(co._Owner, nested);
+            else if (co._Wait is IEnumerator nested) co._Wait = StartCoroutine(co._Owner, nested);
         }
 
         static void RunCoroutines(bool endOfFrame)
@@ -302,7 +301,6 @@ namespace UnityEngine
                     WaitForEndOfFrame => true,
                     WaitForSeconds => Time.time >= co._WakeTime,
                     Coroutine inner => inner._Done,
-                    CustomYieldInstruction c => !c.keepWaiting,
                     AsyncOperation op => op.isDone,
                     _ => co._StepFrame < Time.frameCount,
                 };
@@ -338,7 +336,6 @@ namespace UnityEngine
                     scene.Loaded = false;
                     _Scenes.Remove(scene);
                     if (ActiveScene == scene) ActiveScene = _Scenes.FirstOrDefault();
-                    SceneManager.RaiseUnloaded(new Scene(scene));
                     continue;
                 }
                 if (mode == LoadSceneMode.Single)
@@ -373,11 +370,6 @@ namespace UnityEngine.SceneManagement
         public int handle => _Data?.Handle ?? 0;
         public bool isLoaded => _Data?.Loaded ?? false;
         public bool IsValid() => _Data != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var data = _Data;
-            return GameObject._All.Where(g => g._Scene == data && g.transform._Parent == null).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a._Data == b._Data;
         public static bool operator !=(Scene a, Scene b) => a._Data != b._Data;
         public override bool Equals(object o) => o is Scene s && s._Data == _Data;
@@ -387,18 +379,12 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
         internal static void RaiseLoaded(Scene s, LoadSceneMode m) => sceneLoaded?.Invoke(s, m);
-        internal static void RaiseUnloaded(Scene s) => sceneUnloaded?.Invoke(s);
 
         public static int sceneCount => Host._Scenes.Count;
         public static Scene GetActiveScene() => new Scene(Host.ActiveScene);
-        public static Scene GetSceneAt(int index) => new Scene(Host._Scenes[index]);
-        public static Scene GetSceneByName(string name) => new Scene(Host._Scenes.FirstOrDefault(s => s.Name == name));
-        public static bool SetActiveScene(Scene scene) { Host.ActiveScene = scene._Data; return scene._Data != null; }
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Host.RequestScene(sceneName, mode, false);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(sceneName, mode); return new AsyncOperation(); }
         public static AsyncOperation UnloadSceneAsync(string sceneName) { Host.RequestScene(sceneName, LoadSceneMode.Additive, true); return new AsyncOperation(); }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine.UI
         readonly List<Vector3> _Verts = new List<Vector3>();
         readonly List<int> _Indices = new List<int>();
         public int currentVertCount => _Verts.Count;
-        public int currentIndexCount => _Indices.Count;
         public void Clear() { _Verts.Clear(); _Indices.Clear(); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0) => _Verts.Add(position);
         public void AddTriangle(int idx0, int idx1, int idx2) => _Indices.AddRange(new[] { idx0, idx1, idx2 });
@@ -29,7 +28,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform)transform;
 
         /// Fills a quad over the rect, as Unity's base does.
@@ -86,7 +84,6 @@ namespace UnityEngine.UI
 
     public class Shadow : UIBehaviour
     {
-        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
     }
 
     public class Outline : Shadow { }
