@@ -113,7 +113,7 @@ public static class IronSourceEvents
     internal static void RewardedVideoWatched(bool rewarded)
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
-        if (rewarded) onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement("DefaultRewardedVideo"));
+        if (rewarded) onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement());
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 }
@@ -140,9 +140,4 @@ public class IronSourceError
     public override string ToString() => $"{_Code} : {_Description}";
 }
 
-public class IronSourcePlacement
-{
-    readonly string _Name;
-    public IronSourcePlacement(string placementName) { _Name = placementName; }
-    public override string ToString() => _Name;
-}
+public class IronSourcePlacement { }

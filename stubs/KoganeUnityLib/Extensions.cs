@@ -37,11 +37,4 @@ namespace KoganeUnityLib
 
         public static void SetParent(this Component self, GameObject parent) => self.transform.SetParent(parent.transform);
     }
-
-    public static class GameObjectExt
-    {
-        public static bool HasComponent<T>(this GameObject self) where T : Component => self.GetComponent<T>() != null;
-
-        public static void SetParent(this GameObject self, GameObject parent) => self.transform.SetParent(parent.transform);
-    }
 }

@@ -82,9 +82,6 @@ public static class LeanTween
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time) =>
         Add(gameObject, time, () => Lerp(() => gameObject.transform.localScale, v => gameObject.transform.localScale = v, to));
 
-    public static LTDescr move(GameObject gameObject, Vector3 to, float time) =>
-        Add(gameObject, time, () => Lerp(() => gameObject.transform.position, v => gameObject.transform.position = v, to));
-
     public static LTDescr move(RectTransform rectTrans, Vector3 to, float time) =>
         Add(rectTrans.gameObject, time, () => Lerp(() => rectTrans.anchoredPosition, v => rectTrans.anchoredPosition = v, to));
 

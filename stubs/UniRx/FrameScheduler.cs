@@ -33,23 +33,16 @@ namespace UniRx
             return item;
         }
 
-        /// <summary>Runs a callback as the engine does: an exception is logged and the frame goes on.</summary>
-        internal static void Guard(Action action)
-        {
-            try { action(); }
-            catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
-        }
-
         void Run()
         {
-            if (EveryFrame != null) foreach (Action poll in EveryFrame.GetInvocationList()) Guard(poll);
+            if (EveryFrame != null) foreach (Action poll in EveryFrame.GetInvocationList()) Debug.Catch(poll);
             for (var now = Now; ;)
             {
                 Item next = null;
                 foreach (var i in _Queue) if (i.Due <= now && (next == null || i.Due < next.Due)) next = i;
                 if (next == null) return;
                 _Queue.Remove(next);
-                if (!next.Cancelled) Guard(next.Work);
+                if (!next.Cancelled) Debug.Catch(next.Work);
             }
         }
 

@@ -12,8 +12,6 @@ namespace UniRx.Toolkit
 
         protected abstract T CreateInstance();
 
-        public int Count => _Q.Count;
-
         public T Rent()
         {
             var instance = _Q.Count > 0 ? _Q.Dequeue() : CreateInstance();
@@ -33,8 +31,8 @@ namespace UniRx.Toolkit
             Action step = null;
             step = () =>
             {
-                for (var i = 0; i < threshold && Count < preloadCount; i++) Return(CreateInstance());
-                if (Count < preloadCount) return;
+                for (var i = 0; i < threshold && _Q.Count < preloadCount; i++) Return(CreateInstance());
+                if (_Q.Count < preloadCount) return;
                 FrameScheduler.Instance.EveryFrame -= step;
                 o.OnNext(Unit.Default);
                 o.OnCompleted();
@@ -44,7 +42,7 @@ namespace UniRx.Toolkit
             return () => FrameScheduler.Instance.EveryFrame -= step;
         });
 
-        public void Clear()
+        public void Dispose()
         {
             while (_Q.Count > 0)
             {
@@ -52,7 +50,5 @@ namespace UniRx.Toolkit
                 if (instance != null) UnityEngine.Object.Destroy(instance.gameObject);
             }
         }
-
-        public void Dispose() => Clear();
     }
 }

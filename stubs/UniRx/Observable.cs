@@ -24,7 +24,7 @@ namespace UniRx
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) => Rx.Delay(source, dueTime, FrameScheduler.Instance);
 
         public static IObservable<TimeInterval<T>> TimeInterval<T>(this IObservable<T> source) =>
-            Rx.Select(Rx.TimeInterval(source, FrameScheduler.Instance), x => new TimeInterval<T>(x.Value, x.Interval));
+            Rx.Select(Rx.TimeInterval(source, FrameScheduler.Instance), x => new TimeInterval<T>(x.Interval));
 
         /// <summary>Passes a value, then drops values until dueTime has passed on the frame clock.</summary>
         public static IObservable<T> ThrottleFirst<T>(this IObservable<T> source, TimeSpan dueTime) => Rx.Defer(() =>
@@ -60,9 +60,6 @@ namespace UniRx
         public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, Component target) =>
             Rx.TakeUntil(source.Repeat(), target.OnDestroyAsObservable());
 
-        public static IObservable<T> RepeatUntilDestroy<T>(this IObservable<T> source, GameObject target) =>
-            Rx.TakeUntil(source.Repeat(), target.OnDestroyAsObservable());
-
         /// <summary>Polls the value each frame: emits it at once, then whenever it changes.</summary>
         public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> propertySelector)
             where TSource : class => Rx.Create<TProperty>(o =>
@@ -80,10 +77,6 @@ namespace UniRx
 
         public static IDisposable Subscribe<T>(this IObservable<T> source) => RxSubscribe.Subscribe(source);
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => RxSubscribe.Subscribe(source, onNext);
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError) => RxSubscribe.Subscribe(source, onNext, onError);
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted) => RxSubscribe.Subscribe(source, onNext, onCompleted);
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted) =>
-            RxSubscribe.Subscribe(source, onNext, onError, onCompleted);
 
         public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
         {

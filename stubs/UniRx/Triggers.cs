@@ -59,7 +59,6 @@ namespace UniRx.Triggers
         public static IObservable<Unit> UpdateAsObservable(this Component component) => Of<ObservableUpdateTrigger>(component == null ? null : component.gameObject);
         public static IObservable<Unit> LateUpdateAsObservable(this GameObject gameObject) => Of<ObservableLateUpdateTrigger>(gameObject);
         public static IObservable<Unit> LateUpdateAsObservable(this Component component) => Of<ObservableLateUpdateTrigger>(component == null ? null : component.gameObject);
-        public static IObservable<Unit> OnDisableAsObservable(this GameObject gameObject) => Of<ObservableDisableTrigger>(gameObject);
         public static IObservable<Unit> OnDisableAsObservable(this Component component) => Of<ObservableDisableTrigger>(component == null ? null : component.gameObject);
 
         /// <summary>Emits once when the object is destroyed; at once if it already is.</summary>

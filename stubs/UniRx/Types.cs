@@ -16,16 +16,14 @@ namespace UniRx
 
     public struct TimeInterval<T>
     {
-        public TimeInterval(T value, TimeSpan interval) { Value = value; Interval = interval; }
-        public T Value { get; }
+        public TimeInterval(TimeSpan interval) { Interval = interval; }
         public TimeSpan Interval { get; }
     }
 
-    public class Subject<T> : IObservable<T>, IObserver<T>
+    public class Subject<T> : IObservable<T>
     {
         readonly Rs.Subject<T> _S = new Rs.Subject<T>();
         public void OnNext(T value) => _S.OnNext(value);
-        public void OnError(Exception error) => _S.OnError(error);
         public void OnCompleted() => _S.OnCompleted();
         public IDisposable Subscribe(IObserver<T> observer) => _S.Subscribe(observer);
     }

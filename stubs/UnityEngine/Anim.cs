@@ -8,7 +8,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -23,8 +22,7 @@ namespace UnityEngine
     {
         Keyframe[] _Keys;
         public AnimationCurve() : this(new Keyframe[0]) { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys { get => (Keyframe[])_Keys.Clone(); set => _Keys = value.OrderBy(k => k.time).ToArray(); }
+        public AnimationCurve(params Keyframe[] keys) { _Keys = keys.OrderBy(k => k.time).ToArray(); }
 
         public float Evaluate(float time)
         {
@@ -45,12 +43,9 @@ namespace UnityEngine
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { UnscaledTime = 2 }
 
     public class Animator : Behaviour
     {
@@ -60,18 +55,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         float _Duration = 1f, _Time;
-        bool _Loop, _Playing;
-
-        public struct MainModule
-        {
-            readonly ParticleSystem _System;
-            internal MainModule(ParticleSystem system) { _System = system; }
-            public float duration { get => _System._Duration; set => _System._Duration = value; }
-            public bool loop { get => _System._Loop; set => _System._Loop = value; }
-        }
-
-        public MainModule main => new MainModule(this);
-        public bool isPlaying => _Playing;
+        bool _Playing;
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
@@ -84,18 +68,13 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true)
-        {
-            foreach (var p in Systems(withChildren)) p._Playing = false;
-        }
-
         public bool IsAlive(bool withChildren = true) => Systems(withChildren).Any(p => p._Playing);
 
         internal override void EngineUpdate()
         {
             if (!_Playing) return;
             _Time += Time.deltaTime;
-            if (!_Loop && _Time >= _Duration) _Playing = false;
+            if (_Time >= _Duration) _Playing = false;
         }
     }
 }

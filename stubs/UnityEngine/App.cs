@@ -6,14 +6,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         static Application() => Host.Resetting += () =>
         {
             systemLanguage = SystemLanguage.English;
-            absoluteURL = "";
             targetFrameRate = -1;
             focusChanged = null;
             deepLinkActivated = null;
@@ -23,12 +20,9 @@ namespace UnityEngine
         public static event Action<string> deepLinkActivated;
         /// <summary>Stand-in settable: the device's language.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static string absoluteURL { get; private set; } = "";
         public static string version => "1.0.0";
         public static string productName => "Program";
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
 
         /// <summary>The folder in PROGRAM_DATA_PATH, else ~/.program-data; made when first asked for.</summary>
         public static string persistentDataPath
@@ -46,11 +40,7 @@ namespace UnityEngine
         internal static void RaiseFocusChanged(bool focus) => Debug.Catch(() => focusChanged?.Invoke(focus));
 
         /// <summary>Stand-in-only: the app is opened through a deep link.</summary>
-        public static void ActivateDeepLink(string url)
-        {
-            absoluteURL = url;
-            Debug.Catch(() => deepLinkActivated?.Invoke(url));
-        }
+        public static void ActivateDeepLink(string url) => Debug.Catch(() => deepLinkActivated?.Invoke(url));
     }
 
     public static class QualitySettings

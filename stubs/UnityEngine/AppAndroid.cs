@@ -15,7 +15,6 @@ namespace UnityEngine
             if (methodName == "runOnUiThread" && args.Length > 0 && args[0] is AndroidJavaRunnable run) run();
         }
 
-        public T Call<T>(string methodName, params object[] args) => Empty<T>();
         public T CallStatic<T>(string methodName, params object[] args) => Empty<T>();
         public T Get<T>(string fieldName) => Empty<T>();
         public T GetStatic<T>(string fieldName) => Empty<T>();

@@ -14,25 +14,25 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool _Playing, _Paused;
+        float _Time;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
         public bool isPlaying => _Playing && !_Paused;
 
         public void Play()
         {
             _Playing = clip != null;
             _Paused = false;
-            time = 0f;
+            _Time = 0f;
         }
 
         public void Stop()
         {
             _Playing = _Paused = false;
-            time = 0f;
+            _Time = 0f;
         }
 
         public void Pause() => _Paused = _Playing;
@@ -41,10 +41,10 @@ namespace UnityEngine
         internal override void EngineUpdate()
         {
             if (!isPlaying) return;
-            time += Time.unscaledDeltaTime;
+            _Time += Time.unscaledDeltaTime;
             float length = clip != null ? clip.length : 0f;
-            if (time < length) return;
-            if (loop && length > 0f) time %= length;
+            if (_Time < length) return;
+            if (loop && length > 0f) _Time %= length;
             else Stop();
         }
     }

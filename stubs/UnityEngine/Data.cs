@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -33,14 +31,6 @@ namespace UnityEngine
     /// <summary>Public and [SerializeField] fields; enums from numbers or names; fields of Object types are left alone.</summary>
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json)
-        {
-            object obj = Activator.CreateInstance(typeof(T), true);
-            Object.InitSerializedFields(obj);
-            FromJsonOverwrite(json, obj);
-            return (T)obj;
-        }
-
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using var doc = JsonDocument.Parse(json);
@@ -83,43 +73,6 @@ namespace UnityEngine
             Fill(v, obj);
             return obj;
         }
-
-        public static string ToJson(object obj, bool prettyPrint = false)
-        {
-            var stream = new MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping })) WriteFields(w, obj);
-            return Encoding.UTF8.GetString(stream.ToArray());
-        }
-
-        static void Write(Utf8JsonWriter w, object v)
-        {
-            switch (v)
-            {
-                case null: w.WriteNullValue(); break;
-                case string s: w.WriteStringValue(s); break;
-                case bool b: w.WriteBooleanValue(b); break;
-                case Enum: w.WriteNumberValue(Convert.ToInt64(v)); break;
-                case IConvertible c when v.GetType().IsPrimitive: w.WriteRawValue(c.ToString(CultureInfo.InvariantCulture)); break;
-                case Object o: w.WriteStartObject(); w.WriteNumber("instanceID", o.GetInstanceID()); w.WriteEndObject(); break;
-                case IList list:
-                    w.WriteStartArray();
-                    foreach (var x in list) Write(w, x);
-                    w.WriteEndArray();
-                    break;
-                default: WriteFields(w, v); break;
-            }
-        }
-
-        static void WriteFields(Utf8JsonWriter w, object v)
-        {
-            w.WriteStartObject();
-            foreach (var f in Object.SerializedFields(v.GetType(), false))
-            {
-                w.WritePropertyName(f.Name);
-                Write(w, f.GetValue(v));
-            }
-            w.WriteEndObject();
-        }
     }
 
     /// <summary>Kept in PlayerPrefs.json under persistentDataPath: read on first use (again after Host.Reset), written on each change.</summary>
@@ -128,8 +81,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> Int { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Float { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> String { get; set; } = new Dictionary<string, string>();
         }
 
         static Store _Store;
@@ -138,24 +89,14 @@ namespace UnityEngine
         static Store Data => _Store ??= File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
 
         public static int GetInt(string key, int defaultValue = 0) => Data.Int.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.Float.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Data.String.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, s => s.Int[key] = value);
-        public static void SetFloat(string key, float value) => Set(key, s => s.Float[key] = value);
-        public static void SetString(string key, string value) => Set(key, s => s.String[key] = value);
-        public static bool HasKey(string key) => Data.Int.ContainsKey(key) || Data.Float.ContainsKey(key) || Data.String.ContainsKey(key);
-        public static void DeleteKey(string key) => Set(key, s => { });
-        public static void DeleteAll() { _Store = new Store(); Save(); }
-        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
 
-        static void Set(string key, Action<Store> set)
+        public static void SetInt(string key, int value)
         {
-            Data.Int.Remove(key);
-            Data.Float.Remove(key);
-            Data.String.Remove(key);
-            set(Data);
+            Data.Int[key] = value;
             Save();
         }
+
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
     }
 
     /// <summary>Assets the host registered, else Resources/&lt;path&gt;.json|.txt|.bytes beside the program (a TextAsset, or a ScriptableObject read from JSON).</summary>

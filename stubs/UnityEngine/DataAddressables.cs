@@ -7,27 +7,23 @@ using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
-
     public struct AsyncOperationHandle<TObject>
     {
         internal sealed class Operation
         {
             public TObject Result;
-            public AsyncOperationStatus Status;
+            public bool Done;
             public Action<AsyncOperationHandle<TObject>> Completed;
         }
 
         internal readonly Operation _Op;
         internal AsyncOperationHandle(Operation op) { _Op = op; }
         public TObject Result => _Op.Result;
-        public bool IsDone => _Op.Status != AsyncOperationStatus.None;
-        public AsyncOperationStatus Status => _Op.Status;
 
         /// <summary>Raised when the load completes; at once when it already has.</summary>
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
-            add { if (IsDone) value(this); else _Op.Completed += value; }
+            add { if (_Op.Done) value(this); else _Op.Completed += value; }
             remove { _Op.Completed -= value; }
         }
     }
@@ -52,9 +48,7 @@ namespace UnityEngine.AddressableAssets
             Host.Resetting += _Pending.Clear;
         }
 
-        public static AsyncOperationHandle<TObject> LoadAsset<TObject>(object key) => LoadAssetAsync<TObject>(key);
-
-        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
+        public static AsyncOperationHandle<TObject> LoadAsset<TObject>(object key)
         {
             var op = new AsyncOperationHandle<TObject>.Operation();
             var handle = new AsyncOperationHandle<TObject>(op);
@@ -62,7 +56,7 @@ namespace UnityEngine.AddressableAssets
             {
                 var asset = Resources.Load(key.ToString(), typeof(TObject)) ?? Placeholder(typeof(TObject), key.ToString());
                 op.Result = (TObject)(object)asset;
-                op.Status = asset != null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
+                op.Done = true;
                 Debug.Catch(() => op.Completed?.Invoke(handle));
             }));
             return handle;

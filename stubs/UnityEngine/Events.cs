@@ -15,19 +15,11 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> _Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => _Calls.Add(call);
         public void RemoveListener(UnityAction call) => _Calls.Remove(call);
-        public void RemoveAllListeners() => _Calls.Clear();
         public void Invoke() { foreach (var c in _Calls.ToArray()) c(); }
     }
 
     [Serializable]
-    public class UnityEvent<T0>
-    {
-        [NonSerialized] List<UnityAction<T0>> _Calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => _Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _Calls.Remove(call);
-        public void RemoveAllListeners() => _Calls.Clear();
-        public void Invoke(T0 arg0) { foreach (var c in _Calls.ToArray()) c(arg0); }
-    }
+    public class UnityEvent<T0> { }
 }
 
 namespace UnityEngine.EventSystems

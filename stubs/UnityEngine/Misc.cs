@@ -6,16 +6,12 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.Out.WriteLine(format, args);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
 
         /// <summary>Runs a script callback; as Unity, an exception is logged (and kept in Host.Errors) and play goes on.</summary>
         internal static void Catch(Action action)
         {
             try { action(); }
-            catch (Exception e) { Host.Errors.Add(e); LogException(e); }
+            catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
         }
     }
 
@@ -26,17 +22,14 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     public enum SystemLanguage
@@ -51,10 +44,7 @@ namespace UnityEngine
 namespace UnityEngine.Serialization
 {
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
+    public sealed class FormerlySerializedAsAttribute : Attribute { }
 }
 
 namespace UnityEngine.Scripting

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -18,21 +16,21 @@ namespace UnityEngine
         /// The nearest enabled collider on an active object in layerMask that the ray meets; a ray with no 2D direction meets the colliders under its origin.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            var best = new RaycastHit2D { distance = float.PositiveInfinity };
+            RaycastHit2D best = default;
+            float bestT = float.PositiveInfinity;
             var dir = direction.normalized;
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
             {
                 if (!c.enabled || (layerMask & 1 << c.gameObject.layer) == 0) continue;
                 var t = c.Cast(origin, dir, distance);
-                if (t >= 0 && t < best.distance) best = new RaycastHit2D { collider = c, point = origin + dir * t, distance = t };
+                if (t >= 0 && t < bestT) (bestT, best) = (t, new RaycastHit2D { collider = c, point = origin + dir * t });
             }
-            return best.collider != null ? best : default;
+            return best;
         }
     }
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset { get; set; }
         internal virtual Vector2 HalfSize => Vector2.zero;
 
         /// Distance along dir where the ray enters the shape (in its own space), or -1.
@@ -42,7 +40,7 @@ namespace UnityEngine
             float tMin = 0, tMax = distance;
             for (int i = 0; i < 2; i++)
             {
-                float oi = i == 0 ? o.x - offset.x : o.y - offset.y, di = i == 0 ? d.x : d.y, e = i == 0 ? HalfSize.x : HalfSize.y;
+                float oi = i == 0 ? o.x : o.y, di = i == 0 ? d.x : d.y, e = i == 0 ? HalfSize.x : HalfSize.y;
                 if (Math.Abs(di) < 1e-6f)
                 {
                     if (Math.Abs(oi) > e) return -1;
@@ -60,8 +58,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-        internal override Vector2 HalfSize => size / 2;
+        internal override Vector2 HalfSize => Vector2.one / 2;
     }
 
     public sealed class Rigidbody2D : Component

@@ -14,19 +14,16 @@ namespace UnityEngine
         public bool Equals(PropertyName other) => _Name == other._Name;
         public override bool Equals(object o) => o is PropertyName p && Equals(p);
         public override int GetHashCode() => _Name?.GetHashCode() ?? 0;
-        public override string ToString() => _Name;
     }
 
     public interface IExposedPropertyTable
     {
         Object GetReferenceValue(PropertyName id, out bool idValid);
-        void SetReferenceValue(PropertyName id, Object value);
     }
 
     public struct ExposedReference<T> where T : Object
     {
         public PropertyName exposedName;
-        public Object defaultValue;
 
         public T Resolve(IExposedPropertyTable resolver)
         {
@@ -35,15 +32,13 @@ namespace UnityEngine
                 var value = resolver.GetReferenceValue(exposedName, out bool valid);
                 if (valid) return value as T;
             }
-            return defaultValue as T;
+            return null;
         }
     }
 }
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     public struct FrameData { }
 
     public struct PlayableGraph
@@ -72,7 +67,6 @@ namespace UnityEngine.Playables
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
         public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
         public virtual void PrepareFrame(Playable playable, FrameData info) { }
-        public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
     }
 
     public abstract class PlayableAsset : ScriptableObject
@@ -87,14 +81,11 @@ namespace UnityEngine.Playables
         readonly List<PropertyName> _Names = new List<PropertyName>();
         readonly List<Object> _Values = new List<Object>();
         [NonSerialized] Playable _Playable;
-        bool _HasGraph, _Awoken;
+        bool _HasGraph, _Awoken, _Playing;
+        double _Time;
 
-        public event Action<PlayableDirector> played, stopped;
+        public event Action<PlayableDirector> stopped;
         public PlayableAsset playableAsset { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public double duration => playableAsset != null ? playableAsset.duration : 0;
-        public double time { get; set; }
-        public PlayState state { get; private set; }
 
         void Call(Action<PlayableBehaviour> call)
         {
@@ -104,23 +95,22 @@ namespace UnityEngine.Playables
 
         public void Play()
         {
-            if (state == PlayState.Playing) return;
+            if (_Playing) return;
             if (!_HasGraph)
             {
                 _HasGraph = true;
-                time = 0;
+                _Time = 0;
                 _Playable = playableAsset != null ? playableAsset.CreatePlayable(new PlayableGraph { _Resolver = this }, gameObject) : default;
                 Call(b => b.OnGraphStart(_Playable));
             }
-            state = PlayState.Playing;
+            _Playing = true;
             Call(b => b.OnBehaviourPlay(_Playable, default));
-            Debug.Catch(() => played?.Invoke(this));
         }
 
         public void Pause()
         {
-            if (state != PlayState.Playing) return;
-            state = PlayState.Paused;
+            if (!_Playing) return;
+            _Playing = false;
             Call(b => b.OnBehaviourPause(_Playable, default));
         }
 
@@ -131,7 +121,7 @@ namespace UnityEngine.Playables
             Call(b => b.OnGraphStop(_Playable));
             _HasGraph = false;
             _Playable = default;
-            time = 0;
+            _Time = 0;
             Debug.Catch(() => stopped?.Invoke(this));
         }
 
@@ -140,13 +130,12 @@ namespace UnityEngine.Playables
             if (!_Awoken)
             {
                 _Awoken = true;
-                if (playOnAwake) Play();
+                Play();
             }
-            if (state != PlayState.Playing) return;
+            if (!_Playing) return;
             Call(b => b.PrepareFrame(_Playable, default));
-            Call(b => b.ProcessFrame(_Playable, default, null));
-            time += Time.deltaTime;
-            if (time >= duration) Stop();
+            _Time += Time.deltaTime;
+            if (_Time >= (playableAsset != null ? playableAsset.duration : 0)) Stop();
         }
 
         public Object GetReferenceValue(PropertyName id, out bool idValid)

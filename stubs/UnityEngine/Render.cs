@@ -75,18 +75,13 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
-        public Vector2 pivot { get; private set; }
 
-        /// pivot is given normalized and read back in pixels, as in Unity.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, Vector2> _Offsets = new Dictionary<string, Vector2>();
-        public Color color { get; set; } = Color.white;
         public Vector2 GetTextureOffset(string name) => _Offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
         public void SetTextureOffset(string name, Vector2 value) => _Offsets[name] = value;
     }
@@ -94,8 +89,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material _Material;
-        public bool enabled { get; set; } = true;
-        public Material material { get => _Material ??= new Material(); set => _Material = value; }
+        public Material material => _Material ??= new Material();
     }
 
     public class MeshRenderer : Renderer { }
@@ -110,8 +104,6 @@ namespace UnityEngine
     {
         string _Text = "";
         public string text { get => _Text; set => _Text = value ?? ""; }
-        public int fontSize { get; set; }
         public float characterSize { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 }

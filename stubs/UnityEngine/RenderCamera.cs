@@ -16,25 +16,23 @@ namespace UnityEngine
         /// The first enabled camera tagged "MainCamera".
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
+        const float Size = 5f, FieldOfView = 60f, NearClipPlane = 0.3f;
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public RenderTexture targetTexture { get; set; }
         public void Render() { }
 
-        /// position.z is the distance in front of the camera; the view spans orthographicSize (or fieldOfView at that distance) each way vertically.
+        /// position.z is the distance in front of the camera; the view spans Size (or FieldOfView at that distance) each way vertically.
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float w = Screen.width, h = Screen.height;
-            float half = orthographic ? orthographicSize : position.z * (float)Math.Tan(fieldOfView * Math.PI / 360);
+            float half = orthographic ? Size : position.z * (float)Math.Tan(FieldOfView * Math.PI / 360);
             var local = new Vector3((position.x / w * 2 - 1) * half * w / h, (position.y / h * 2 - 1) * half, position.z);
             return transform.position + transform.rotation * local;
         }
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            var origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            var origin = ScreenToWorldPoint(new Vector3(position.x, position.y, NearClipPlane));
             return new Ray(origin, orthographic ? transform.rotation * Vector3.forward : origin - transform.position);
         }
     }

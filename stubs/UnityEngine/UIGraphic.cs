@@ -5,11 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
+    public class Font : Object { }
 }
 
 namespace UnityEngine.UI
@@ -75,7 +71,6 @@ namespace UnityEngine.UI
         string _Text = "";
         public string text { get => _Text; set => _Text = value ?? ""; }
         public int fontSize { get; set; } = 14;
-        public Font font { get; set; }
 
         /// Plain layout: half an em a narrow character, a full em a wide one; 1.2 em a line.
         public float preferredWidth => _Text.Split('\n').Max(l => l.Sum(c => c < 0x100 || c >= 0xFF61 && c <= 0xFF9F ? 1 : 2)) * fontSize * 0.5f;

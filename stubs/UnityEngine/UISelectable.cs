@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -30,7 +28,6 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color disabledColor { get; set; }
-        public static ColorBlock defaultColorBlock => new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -38,28 +35,23 @@ namespace UnityEngine.UI
     {
         Graphic _TargetGraphic;
         public bool interactable { get; set; } = true;
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public ColorBlock colors { get; set; } = new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
 
-        /// As a component set up in the editor: the Graphic beside it unless another was given.
-        public Graphic targetGraphic
+        /// As a component set up in the editor: the Graphic beside it.
+        public Image image
         {
-            get { if (_TargetGraphic == null) _TargetGraphic = GetComponent<Graphic>(); return _TargetGraphic; }
-            set => _TargetGraphic = value;
+            get { if (_TargetGraphic == null) _TargetGraphic = GetComponent<Graphic>(); return _TargetGraphic as Image; }
         }
 
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-
-        public virtual bool IsInteractable() => interactable && GroupsAllow(g => g.interactable);
-
-        /// Walks this object and its parents as Unity does: a group stops the walk when it ignores parent groups.
-        internal bool GroupsAllow(Func<CanvasGroup, bool> allows)
+        /// Walks this object and its parents as Unity does: every enabled CanvasGroup on the way must be interactable.
+        public virtual bool IsInteractable()
         {
+            if (!interactable) return false;
             for (var t = transform; t != null; t = t.parent)
             {
                 foreach (var g in t.GetComponents<CanvasGroup>())
                 {
-                    if (g.enabled && !allows(g)) return false;
-                    if (g.ignoreParentGroups) return true;
+                    if (g.enabled && !g.interactable) return false;
                 }
             }
             return true;
@@ -72,10 +64,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        /// Stand-in only: a pointer click, which Unity drops unless the button is live, interactable and reachable.
+        /// Stand-in only: a pointer click, which Unity drops unless the button is live and interactable.
         public void Click()
         {
-            if (IsActive() && IsInteractable() && GroupsAllow(g => g.blocksRaycasts)) onClick.Invoke();
+            if (IsActive() && IsInteractable()) onClick.Invoke();
         }
     }
 }
