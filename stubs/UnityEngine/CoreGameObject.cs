@@ -41,7 +41,6 @@ namespace UnityEngine
         public bool activeSelf => _ActiveSelf;
         public bool activeInHierarchy => _ActiveSelf && (transform._Parent == null || transform._Parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(transform.root.gameObject._Scene);
-        public bool CompareTag(string t) => tag == t;
         internal bool IsAsset => transform.root.gameObject._Scene == Host.AssetScene;
 
         public void SetActive(bool value)
@@ -125,7 +124,6 @@ namespace UnityEngine
         public string tag { get => _GameObject.tag; set => _GameObject.tag = value; }
         internal override string GetName() => _GameObject.name;
         internal override void SetName(string value) => _GameObject.name = value;
-        public bool CompareTag(string t) => _GameObject.tag == t;
         public T GetComponent<T>() => _GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _GameObject.GetComponent(type);
         public T[] GetComponents<T>() => _GameObject.GetComponents<T>();

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -25,7 +24,6 @@ namespace UnityEngine
         {
             public string Name;
             public int BuildIndex, Handle;
-            public bool Loaded = true;
         }
 
         static readonly Dictionary<string, Action> _Builders = new Dictionary<string, Action>();
@@ -65,7 +63,7 @@ namespace UnityEngine
             _Destroys.Clear();
             _Deferring = 0;
             _InFrame = false;
-            Time.deltaTime = Time.unscaledDeltaTime = Time.time = Time.unscaledTime = 0;
+            Time.deltaTime = Time.unscaledDeltaTime = Time.time = 0;
             Time.timeScale = 1f;
             Time.frameCount = 0;
             Errors.Clear();
@@ -108,7 +106,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += dt;
             Time.frameCount++;
             Raise(FrameStarting);
             foreach (var mb in Behaviours().Where(m => m._Awoken && !m._Started && m.isActiveAndEnabled).ToList())
@@ -301,7 +298,6 @@ namespace UnityEngine
                     WaitForEndOfFrame => true,
                     WaitForSeconds => Time.time >= co._WakeTime,
                     Coroutine inner => inner._Done,
-                    AsyncOperation op => op.isDone,
                     _ => co._StepFrame < Time.frameCount,
                 };
                 if (ready) Advance(co);
@@ -333,7 +329,6 @@ namespace UnityEngine
                     var scene = _Scenes.FirstOrDefault(s => s.Name == name);
                     if (scene == null) continue;
                     foreach (var go in GameObject._All.Where(g => g._Scene == scene && g.transform._Parent == null).ToList()) DestroyGameObject(go);
-                    scene.Loaded = false;
                     _Scenes.Remove(scene);
                     if (ActiveScene == scene) ActiveScene = _Scenes.FirstOrDefault();
                     continue;
@@ -341,7 +336,6 @@ namespace UnityEngine
                 if (mode == LoadSceneMode.Single)
                 {
                     foreach (var go in GameObject._All.Where(g => g._Scene != DontDestroyScene && g._Scene != AssetScene && g.transform._Parent == null).ToList()) DestroyGameObject(go);
-                    foreach (var s in _Scenes) s.Loaded = false;
                     _Scenes.Clear();
                     _Destroys.RemoveAll(d => d.obj._Destroyed);
                 }
@@ -367,13 +361,10 @@ namespace UnityEngine.SceneManagement
         internal Scene(Host.SceneData data) { _Data = data; }
         public string name => _Data?.Name;
         public int buildIndex => _Data?.BuildIndex ?? -1;
-        public int handle => _Data?.Handle ?? 0;
-        public bool isLoaded => _Data?.Loaded ?? false;
-        public bool IsValid() => _Data != null;
         public static bool operator ==(Scene a, Scene b) => a._Data == b._Data;
         public static bool operator !=(Scene a, Scene b) => a._Data != b._Data;
         public override bool Equals(object o) => o is Scene s && s._Data == _Data;
-        public override int GetHashCode() => handle;
+        public override int GetHashCode() => _Data?.Handle ?? 0;
     }
 
     public static class SceneManager
@@ -393,7 +384,5 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
-        public float progress => 1f;
     }
 }

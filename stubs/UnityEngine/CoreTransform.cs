@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => _LocalPosition; set => _LocalPosition = value; }
         public Quaternion localRotation { get => _LocalRotation; set => _LocalRotation = value; }
         public Vector3 localScale { get => _LocalScale; set => _LocalScale = value; }
-        public Vector3 localEulerAngles { get => _LocalRotation.eulerAngles; set => _LocalRotation = Quaternion.Euler(value); }
         public Vector3 position
         {
             get => _Parent != null ? _Parent.TransformPoint(_LocalPosition) : _LocalPosition;

@@ -14,7 +14,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         /// The first enabled camera tagged "MainCamera".
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
 
         const float Size = 5f, FieldOfView = 60f, NearClipPlane = 0.3f;
         public bool orthographic { get; set; }
