@@ -23,13 +23,6 @@ namespace Tests
             exchange_console = new Api.CampaignData.ExchangeConsole { count = count },
         };
 
-        static SaveManager Saved()
-        {
-            var s = Add<SaveManager>("Saved");
-            Object.Destroy(s.gameObject);
-            return s;
-        }
-
         static void Sprited(Component c)
         {
             foreach (var f in Sprites) Inspector.Set(c, f, NewSprite());

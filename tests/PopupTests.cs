@@ -19,7 +19,6 @@ namespace Tests
     {
         static SaveManager.GameData Game => SaveManager.Instance.Game;
         static string Active => SceneManager.Instance.ActiveName;
-        static string Loaded => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
         /// <summary>Boot, with a BGM source for each SoundManager.Bgm as the Init scene's SoundManager has (Boot's has no clips).</summary>
         [Fact]
@@ -77,7 +76,7 @@ namespace Tests
             Assert.Equal(new[] { "Stage3", "Roulette", "Shop" }, SceneManager.Instance._SceneList);
             Find(p.GameClear, "BtnNext").Click();
             Host.Step();
-            Assert.Equal("Stage4", Loaded);
+            Assert.Equal("Stage4", ActiveScene);
 
             p = LoadStage(10);
             p.Ui.ShowGameClear(p.Stage);
@@ -89,7 +88,7 @@ namespace Tests
             Assert.Equal("Roulette", Active);
             Find(p.GameClear, "BtnNext").Click();
             Host.Step();
-            Assert.Equal("Stage11", Loaded);
+            Assert.Equal("Stage11", ActiveScene);
             p = LoadStage(40);
             p.Ui.ShowGameClear(p.Stage);
             Host.RunSeconds(1.1f);
@@ -212,7 +211,7 @@ namespace Tests
             items[2].GetComponent<Button>().Click();
             items[0].GetComponent<Button>().Click();
             Host.Step();
-            Assert.Equal("Stage12", Loaded);
+            Assert.Equal("Stage12", ActiveScene);
         }
 
         [Fact]

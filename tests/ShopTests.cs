@@ -40,9 +40,6 @@ namespace Tests
 
         static bool Shown(Component item, string part) => item.transform.Find(part).gameObject.activeSelf;
 
-        /// <summary>The save as the file holds it.</summary>
-        static SaveManager.GameData Saved() => Add<SaveManager>("Saved").Game;
-
         [Fact]
         public void ShopFromGameClearListsEverySkinBuysOneAndBackShowsTheRectangleAd()
         {
@@ -62,7 +59,7 @@ namespace Tests
             Click(items[1]);
             Assert.Equal("50", _Coin.text);
             Assert.False(Shown(items[1], "Price"));
-            Assert.Equal(50, Saved().Coin);
+            Assert.Equal(50, Saved().Game.Coin);
             Assert.True(UnityGame.Ad.IS.AdRectangle._IsHideAd);
             _Back.Click();
             Host.Run(5);
@@ -85,11 +82,11 @@ namespace Tests
             Click(items[2]);
             Assert.Equal("50", _Coin.text);
             Assert.True(Shown(items[2], "Price"));
-            var saved = Saved();
+            var saved = Saved().Game;
             Assert.Equal(50, saved.Coin);
             Assert.Equal(new[] { 0, 1 }, saved.Shop.Where(x => x.IsReleased).Select(x => x.Index));
             Click(items[1]);
-            Assert.Equal(new[] { 1 }, Saved().Shop.Where(x => x.IsSet).Select(x => x.Index));
+            Assert.Equal(new[] { 1 }, Saved().Game.Shop.Where(x => x.IsSet).Select(x => x.Index));
             Assert.Equal(new[] { 1 }, Enumerable.Range(0, items.Count).Where(i => Shown(items[i], "Set")));
             Assert.Equal("50", _Coin.text);
         }

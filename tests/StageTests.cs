@@ -29,16 +29,6 @@ namespace Tests
             public void OnReceive() => Count++;
         }
 
-        /// <summary>What the save file holds now (read by a second SaveManager).</summary>
-        static SaveManager Saved()
-        {
-            var s = Add<SaveManager>("Saved");
-            Object.Destroy(s.gameObject);
-            return s;
-        }
-
-        static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-
         static bool On(Component c) => c.gameObject.activeSelf;
 
         [Fact]

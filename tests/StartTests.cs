@@ -22,7 +22,7 @@ namespace Tests
         public void FirstLaunchPlaysTheFirstEasyStageAndLaterLaunchesGoToTopWithFirstStagesReleased()
         {
             Launch();
-            Assert.Equal("Stage1", UnityScenes.GetActiveScene().name);
+            Assert.Equal("Stage1", ActiveScene);
             Assert.Equal(new[] { "Stage1" }, SceneManager.Instance._SceneList);
             Assert.Equal(1, SaveManager.Instance.Game.StartPlayStageNo);
             var text = File.ReadAllText(Path.Combine(Application.persistentDataPath, "save.dat"));
@@ -31,7 +31,7 @@ namespace Tests
 
             Host.Reset();
             Launch();
-            Assert.Equal("Top", UnityScenes.GetActiveScene().name);
+            Assert.Equal("Top", ActiveScene);
             var order = DataManager.Instance._DataStage.Order;
             var stages = SaveManager.Instance.Game.Stage;
             Assert.All(order, x => Assert.Equal(x.LevelNo <= Define.InitialReleaseStageCount, stages[x.StageNo].IsRelease));
@@ -118,7 +118,7 @@ namespace Tests
             Assert.Same(param, scenes.GetParam("Stage3"));
 
             scenes.Change("Top");
-            Assert.Equal("Top", UnityScenes.GetActiveScene().name);
+            Assert.Equal("Top", ActiveScene);
             Assert.Null(GameObject.Find("Marker"));
             Assert.Null(scenes.GetParam("Stage3"));
             Assert.NotNull(SaveManager.Instance);

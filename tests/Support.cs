@@ -79,6 +79,16 @@ namespace Tests
             return go.AddComponent<T>();
         }
 
+        /// <summary>What the save file holds now, read by a second SaveManager.</summary>
+        protected static SaveManager Saved()
+        {
+            var s = Add<SaveManager>("Saved");
+            UnityEngine.Object.Destroy(s.gameObject);
+            return s;
+        }
+
+        protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
         protected static Button Find(Component c, string name) => UnityGame.Core.GameObjectExtension.FindObject(c.gameObject, name).GetComponent<Button>();
 
         public sealed class StageParts

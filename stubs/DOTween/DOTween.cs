@@ -68,7 +68,7 @@ namespace DG.Tweening
                 foreach (var t in Tweens.ToArray())
                 {
                     try { if (t.Step()) continue; }
-                    catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
+                    catch (Exception e) { Host.Report(e); }
                     Tweens.Remove(t);
                 }
             };

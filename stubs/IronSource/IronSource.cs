@@ -26,7 +26,7 @@ public class IronSource
             foreach (var p in due)
             {
                 try { p.Act(); }
-                catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
+                catch (Exception e) { Host.Report(e); }
             }
         };
         Host.Resetting += () =>

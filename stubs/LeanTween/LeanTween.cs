@@ -59,7 +59,7 @@ public static class LeanTween
             foreach (var d in Tweens.ToArray())
             {
                 try { if (d.Step()) continue; }
-                catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
+                catch (Exception e) { Host.Report(e); }
                 Tweens.Remove(d);
             }
         };

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal static void Catch(Action action)
         {
             try { action(); }
-            catch (Exception e) { Host.Errors.Add(e); Console.Error.WriteLine(e); }
+            catch (Exception e) { Host.Report(e); }
         }
     }
 
