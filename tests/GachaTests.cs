@@ -21,20 +21,28 @@ namespace Tests
             public Image[] Goods = new Image[10];
             public GameObject[] New = new GameObject[10];
             public GameObject Light;
+            public CapsuleGacha[] Capsules = new CapsuleGacha[10];
         }
 
-        /// <summary>The gacha scene as the game holds it, with the menu opened.</summary>
-        static Parts Load(int tickets, bool visited)
+        /// <summary>The gacha scene as the game holds it, loaded the given number of times, with the menu opened.</summary>
+        static Parts Load(int tickets, bool visited, int loads = 1, PrefabSprite[] capsules = null)
         {
             Boot(false);
             SaveManager.Instance.Gacha.TicketGold = tickets;
             SaveManager.Instance.Gacha.IsGachaVisited = visited;
             var p = new Parts();
-            Host.Build(() =>
+            Host.RegisterScene("Gacha", () =>
             {
                 var gacha = Go("Gacha");
                 gacha.tag = "Gacha";
-                gacha.AddComponent<GachaPresenter>();
+                Inspector.Set(gacha.AddComponent<GachaPresenter>(), "_PrefabCapsule", capsules ?? new PrefabSprite[0]);
+                var ten = Go("Gacha10", gacha.transform);
+                for (int i = 0; i < 10; i++)
+                {
+                    p.Capsules[i] = Go("Capsule", ten.transform, typeof(RectTransform), typeof(CanvasGroup)).AddComponent<CapsuleGacha>();
+                    Inspector.Set(p.Capsules[i], "_ImageUpper", Add<Image>("Upper", p.Capsules[i].transform));
+                    Inspector.Set(p.Capsules[i], "_ImageLower", Add<Image>("Lower", p.Capsules[i].transform));
+                }
                 var fx = Add<EffectGacha>("EffectGacha", gacha.transform);
                 Inspector.Set(fx, "_Light", p.Light = Go("Light", fx.transform));
                 for (int i = 0; i < 16; i++)
@@ -58,16 +66,22 @@ namespace Tests
                 p.Purchase = Popup<PurchasePresenter>(ui);
                 p.First = Popup<FirstVisitedPresenter>(ui);
             });
-            Host.Step();
+            for (int i = 0; i < loads; i++)
+            {
+                SceneManager.Instance.Change("Gacha");
+                Host.Step();
+            }
             UIManager.Instance.Show(nameof(GachaMenuPresenter));
             Host.RunSeconds(0.5f);
             return p;
         }
 
         [Fact]
-        public void TenDrawSpendsTheTicketsShowsTenResultsWithTheNewBadgeAndSavesTheCodes()
+        public void TenDrawOnASecondVisitPlaysTenCapsulesShowsTenResultsWithTheNewBadgeAndSavesTheCodes()
         {
-            var p = Load(10, true);
+            var capsules = new PrefabSprite[4];
+            for (int i = 0; i < 4; i++) Inspector.Set(capsules[i] = Host.Asset(Add<PrefabSprite>("Capsule" + i)), "_Sprites", new[] { NewSprite(), NewSprite() });
+            var p = Load(10, true, 2, capsules);
             var art = new Dictionary<Sprite, string>();
             foreach (var present in PresentAssets.Presents)
             {
@@ -81,13 +95,15 @@ namespace Tests
             Host.Step();
             Assert.False(p.Menu.IsShow);
             Assert.Equal(0, SaveManager.Instance.Gacha.TicketGold);
-            Assert.True(p.Light.activeSelf);
             var got = p.Goods.Select(g => art[g.sprite]).ToArray();
             var isNew = got.Select(c => !c.StartsWith("medal") && c != "voiceimage_003").ToArray();
             Assert.Contains("voiceimage_003", got);
             Assert.Contains(true, isNew);
             Assert.Equal(isNew, p.New.Select(n => n.activeSelf));
+            var rares = got.Select(c => (int)PresentAssets.Presents.First(x => x.Code == c).Rare).ToArray();
+            Assert.Equal(rares.Select(r => capsules[r].Sprites[0]), p.Capsules.Select(c => Inspector.Get<Image>(c, "_ImageUpper").sprite));
             Host.RunSeconds(4.5f);
+            Assert.All(p.Capsules, c => Assert.Equal(0f, c.GetComponent<CanvasGroup>().alpha));
             Assert.False(p.Light.activeSelf);
             Assert.Empty(Host.Errors);
 

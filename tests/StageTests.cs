@@ -208,5 +208,31 @@ namespace Tests
             Assert.Equal("1/1", Inspector.Get<Text>(p.Hint, "_TextPage").text);
             Assert.True(!On(Find(p.Hint, "BtnNext")) && !On(Find(p.Hint, "BtnPrev")) && !On(Find(p.Hint, "BtnRelease")));
         }
+
+        [Fact]
+        public void AfterDyingAndRetryingOnlyTheNewStageFollowsVideoAvailability()
+        {
+            Boot();
+            var asset = Add<HintPrefab>("Hint1");
+            asset.Sprite = new List<Sprite> { NewSprite() };
+            Resources.Register("Hint/Stage1", Host.Asset(asset.gameObject));
+            var p = LoadStage(1);
+            p.Ui.ShowGameOver(p.Stage);
+            Host.RunSeconds(1.1f);
+            Find(p.Hint, "BtnRetry").Click();
+            Host.Run(2);
+            SaveManager.Instance.Game.Coin = 50;
+            SaveManager.Instance.Config.IsRoulette = true;
+            p.Ui.ShowGameClear(p.Stage);
+            Host.RunSeconds(1.1f);
+            Button release = Find(p.Hint, "BtnRelease"), roulette = Find(p.GameClear, "BtnRoulette");
+            IronSource.SetRewardedVideoAvailable(false);
+            Host.Run(2);
+            Assert.Empty(Host.Errors);
+            Assert.False(release.interactable || roulette.interactable);
+            IronSource.SetRewardedVideoAvailable(true);
+            Host.Run(2);
+            Assert.True(release.interactable && roulette.interactable);
+        }
     }
 }

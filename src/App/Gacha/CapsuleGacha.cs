@@ -47,7 +47,7 @@ namespace UnityGame.App.Gacha
                 // ガチャ10の場合のみ呼び出し
                 if(this.transform.parent.gameObject.name.StartsWith("Gacha10"))
                 {
-                    var index = _Index++;
+                    var index = _Index++ % 10; // シーンを読み込むたびに 0〜9
                     gachaPresenter.OnStreamCapsule()
                     .Where(x => x.Index == index)
                     .Subscribe(x => {

@@ -157,7 +157,7 @@ namespace UnityGame.App.Scene
                                 {
                                     //アニメ
                                     anim.enabled = true;
-                                    AdVideo.OnStream()?.Subscribe(x => _BtnSpin.interactable = x);
+                                    AdVideo.OnStream()?.Subscribe(x => _BtnSpin.interactable = x).AddTo(this);
                                 });
                                 // The cancel button reappears one second after the spin button.
                                 _BtnCancel.transform.DOScale(1f, 0.25f).SetDelay(1).SetEase(Ease.OutBack).OnComplete(() =>
@@ -207,7 +207,7 @@ namespace UnityGame.App.Scene
                             spinAct();
                         },closeAct:true,() =>
                         {
-                            AdVideo.OnStream()?.Subscribe(x => _BtnSpin.interactable = x);
+                            AdVideo.OnStream()?.Subscribe(x => _BtnSpin.interactable = x).AddTo(this);
                             _BtnCancel.interactable = true;
                         });
                     }

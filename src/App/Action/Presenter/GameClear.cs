@@ -101,7 +101,7 @@ namespace UnityGame.App.Action.Presenter
                     AdRectangle.Hide();
                     Roulette.Show(() =>
                     {
-                        AdVideo.OnStream().Subscribe(x => _BtnRoulette.interactable = x);
+                        AdVideo.OnStream().Subscribe(x => _BtnRoulette.interactable = x).AddTo(this);
                         AdRectangle.Show();
                     });
                 };
@@ -136,7 +136,7 @@ namespace UnityGame.App.Action.Presenter
                 }
                 // ゲットスターコイン
                 stage.SaveGetStarCoin();
-                AdVideo.OnStream().Subscribe(x => _BtnRoulette.interactable = x);
+                AdVideo.OnStream().Subscribe(x => _BtnRoulette.interactable = x).AddTo(this);
                 // ホーム & リトライボタン
                 hub._BtnHome.SetParent(this.gameObject);
                 hub._BtnRetry.SetParent(this.gameObject);

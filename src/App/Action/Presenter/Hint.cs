@@ -240,7 +240,7 @@ namespace UnityGame.App.Action.Presenter
 
             // Redraws whenever video availability changes, so the release button becomes clickable
             // once an ad loads.
-            AdVideo.OnStream()?.Subscribe(x => { isLoadedVideo = x; streamPage.OnNext(Unit.Default); });
+            AdVideo.OnStream()?.Subscribe(x => { isLoadedVideo = x; streamPage.OnNext(Unit.Default); }).AddTo(this);
             
             //次
             _BtnNext?.OnClickAsObservable().Subscribe(_ =>
