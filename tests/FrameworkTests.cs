@@ -83,6 +83,10 @@ public class FrameworkTests : GameTest
         Assert.Equal(0.5f, bgm[2].volume, 3);
         Host.RunSeconds(0.6f);
         Assert.Equal((false, true, 1f), (bgm[1].isPlaying, bgm[2].isPlaying, bgm[2].volume));
+        sound.SetSoundSetting(true, false);
+        Host.Step();
+        Assert.Equal(0f, bgm[2].volume);
+        sound.SetSoundSetting(true, true);
         sound.PauseBgm();
         Assert.False(bgm[2].isPlaying);
         sound.ResumeBgm();
@@ -201,11 +205,11 @@ public class FrameworkTests : GameTest
         A.AdVideo.Show(() => log += "C");
         A.AdInterstitial.Show(() => log += "I");
         Host.Step();
-        Assert.Equal(("C", true), (log, Loaded()));
+        Assert.Equal(("IC", true), (log, Loaded()));
         Video();
         A.AdInterstitial.Show(() => log += "i");
         Host.Step();
-        Assert.Equal(("Cci", false), (log, Loaded()));
+        Assert.Equal(("ICci", false), (log, Loaded()));
         IronSource.SkipReward = true;
         Video();
         Host.Step();
@@ -214,7 +218,7 @@ public class FrameworkTests : GameTest
         Host.Step();
         Video();
         Host.Step();
-        Assert.Equal("Ccif", log);
+        Assert.Equal("ICciff", log);
         Assert.Equal(new[] { true, false }, available);
     }
 

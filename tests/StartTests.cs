@@ -50,6 +50,7 @@ namespace Tests
             save.Game.Stage[100].IsClear = true;
             save.Gacha.TicketGold = 7;
             save.Gacha.TicketNormal = 5;
+            save.Gacha.TicketNormalAdd = 3;
             save.Gacha.NotAccepted.Add(new SaveManager.NotAcceptedData { Code = "c1", Ticks = 1234567890123L });
             Assert.NotEqual(7, Inspector.Get<int>(save.Gacha, "_TicketGold"));
             save.Save();
@@ -62,7 +63,7 @@ namespace Tests
             Assert.Equal(500, save.Game.Stage.Count);
             Assert.Equal(guid, save.Gacha.Guid);
             Assert.Equal(7, save.Gacha.TicketGold);
-            Assert.Equal(5, save.Gacha.TicketNormal);
+            Assert.Equal((5, 3), (save.Gacha.TicketNormal, save.Gacha.TicketNormalAdd));
             Assert.NotEqual(7, Inspector.Get<int>(save.Gacha, "_TicketGold"));
             Assert.Equal(1234567890123L, save.Gacha.NotAccepted.Single().Ticks);
         }

@@ -130,7 +130,7 @@ namespace Tests
         {
             Button button = null;
             CanvasGroup group = null;
-            Text text = null, text2 = null, label = null;
+            Text text = null, text2 = null, label = null, label2 = null;
             Host.Build(() =>
             {
                 button = Btn("Button");
@@ -143,10 +143,12 @@ namespace Tests
                 Inspector.Set(text2.gameObject.AddComponent<ButtonChildText>(), "_CanvasGroup", group);
                 label = Add<Text>("Label", Go("Panel").transform);
                 label.gameObject.AddComponent<ButtonChildText>();
+                label2 = Add<Text>("Label", label.transform.parent);
+                Inspector.Set(label2.gameObject.AddComponent<ButtonChildText>(), "_CanvasGroup", group);
             });
             group.interactable = false;
             Host.Step();
-            Assert.Equal((1f, true, 0.5f, false), (text.color.a, text.GetComponent<Outline>().enabled, text2.color.a, text2.GetComponent<Outline>().enabled));
+            Assert.Equal((1f, true, 0.5f, false, 0.5f), (text.color.a, text.GetComponent<Outline>().enabled, text2.color.a, text2.GetComponent<Outline>().enabled, label2.color.a));
             button.interactable = false;
             group.interactable = true;
             Host.Step();

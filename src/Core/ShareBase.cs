@@ -86,8 +86,10 @@ namespace UnityGame.Core
 
             RenderTexture.active = null;
             cam.targetTexture = null;
+            Destroy(renderTex);
             Destroy(go);
             byte[] data = texture.EncodeToPNG();
+            Destroy(texture);
             File.WriteAllBytes(_SharePath, data);
 
             if (cb != null)
@@ -115,6 +117,10 @@ namespace UnityGame.Core
             {
                 var sprite = Sprite.Create(tex, new Rect(0f, 0f, Screen.width, h), new Vector2(0.5f, 0.5f));
                 cb(sprite);
+            }
+            else
+            {
+                Destroy(tex);
             }
         }
 

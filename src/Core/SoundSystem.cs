@@ -238,7 +238,7 @@ namespace UnityGame.Core
             }
             else
             {
-                currentBgm.Source.Stop();
+                currentBgm.Source?.Stop();
             }
         }
 
@@ -374,7 +374,7 @@ namespace UnityGame.Core
                 volume = 0.1f;
             }
 
-            _BgmConfigVolume = volume;
+            _BgmConfigVolume = _IsDisableBgm ? 0f : volume;
 
             foreach (BgmData bgmData in _BgmData)
             {

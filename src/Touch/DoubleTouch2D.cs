@@ -32,8 +32,8 @@ namespace UnityGame.Touch
                 .TimeInterval()
 				.Select(t => t.Interval.TotalSeconds)
 				.Buffer(2, 1)
-                .Where(list => list[0] > IntervalSec)
-                .Where(list => list[1] <= IntervalSec)
+                .Where(list => list.Count > 0 && list[0] > IntervalSec)
+                .Where(list => list.Count > 1 && list[1] <= IntervalSec)
 				.Select(_ =>
 				{
 					var ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -62,8 +62,8 @@ namespace UnityGame.Touch
 				.TimeInterval()
 				.Select(t => t.Interval.TotalSeconds)
 				.Buffer(2, 1)
-				.Where(list => list[0] > IntervalSec)
-				.Where(list => list[1] <= IntervalSec)
+				.Where(list => list.Count > 0 && list[0] > IntervalSec)
+				.Where(list => list.Count > 1 && list[1] <= IntervalSec)
 				.Where(_ => isTouch)
 				.Do(_ => { isTouch = false; })
 				.Select(_ =>

@@ -44,7 +44,7 @@ namespace UnityGame.Touch
 				.Where(_ => Input.GetMouseButton(0))
 				.SkipUntil(dragStartStream)
 				.TakeUntil(dragEndStream)
-				.Repeat()
+				.RepeatUntilDestroy(this)
 				.Select(d => (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition))
 				.Subscribe(pos => _StreamDrag.OnNext(pos))
 				.AddTo(gameObject);

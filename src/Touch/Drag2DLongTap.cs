@@ -71,7 +71,7 @@ namespace UnityGame.Touch
             this.UpdateAsObservable()
             .SkipUntil(dragStartStream)
             .TakeUntil(dragEndStream)
-            .Repeat()
+            .RepeatUntilDestroy(this)
             .Select(d => (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition))
             .Subscribe(pos => _StreamDrag.OnNext(pos))
             .AddTo(gameObject);

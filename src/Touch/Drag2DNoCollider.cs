@@ -37,7 +37,7 @@ namespace UnityGame.Touch
 				.Where(_ => Input.GetMouseButton(0))
 				.SkipUntil(dragStartStream)
 				.TakeUntil(dragEndStream)
-				.Repeat()
+				.RepeatUntilDestroy(this)
 				.Subscribe(pos => _StreamDrag.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
 				.AddTo(gameObject);
 		}

@@ -39,7 +39,7 @@ namespace UnityGame.Touch
 				.Where(_ => Input.GetMouseButton(0))
 				.SkipUntil(dragStartStream)
 				.TakeUntil(dragEndStream)
-				.Repeat()
+				.RepeatUntilDestroy(this)
 				.Select(_ => new Vector3(Input.mousePosition.x, Input.mousePosition.y, _CameraDistance))
 				.Subscribe(x => _StreamDrag.OnNext(Camera.main.ScreenToWorldPoint(x)))
 				.AddTo(gameObject);

@@ -28,6 +28,7 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color disabledColor { get; set; }
+        public static ColorBlock defaultColorBlock => new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -35,7 +36,7 @@ namespace UnityEngine.UI
     {
         Graphic _TargetGraphic;
         public bool interactable { get; set; } = true;
-        public ColorBlock colors { get; set; } = new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
         /// As a component set up in the editor: the Graphic beside it.
         public Image image

@@ -39,6 +39,8 @@ namespace UnityGame.Ad.IS
             else
             {
                 Load();
+                act?.Invoke();
+                act = null;
             }
 
             _ShowCount++;

@@ -35,6 +35,8 @@ namespace UnityGame.Ad.IS
         {
             if(IronSource.Agent.isRewardedVideoAvailable())
                 IronSource.Agent.showRewardedVideo();
+            else
+                CloseAd();
         }
     }
 }

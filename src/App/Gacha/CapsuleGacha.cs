@@ -52,13 +52,13 @@ namespace UnityGame.App.Gacha
                     .Where(x => x.Index == index)
                     .Subscribe(x => {
                         SetSprite(x.PrefabSprite);
-                    });
+                    }).AddTo(this);
 
                     gachaPresenter.OnStreamCapsuleAction()
                     .Where(x => x.Index == index)
                     .Subscribe(x => {
                         this.StartCoroutine( Play(x.Delay) );
-                    });
+                    }).AddTo(this);
                 }
                 else
                 {
@@ -67,7 +67,7 @@ namespace UnityGame.App.Gacha
                     .Subscribe(x => {
                         // カプセル生成
                         SetSprite(x.PrefabSprite);
-                    });
+                    }).AddTo(this);
                 }
             }
 

@@ -38,12 +38,12 @@ namespace UnityGame.App.Gacha
                 .Where(x => x < Rare.Max)
                 .Subscribe(x => {
                     Play(x);
-                });
+                }).AddTo(this);
                 gacha.OnStreamEffect()
                 .Where(x => x == Rare.Max)
                 .Subscribe(_ => {
                     Stop();
-                });
+                }).AddTo(this);
             }
         }
 

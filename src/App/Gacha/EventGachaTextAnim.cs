@@ -135,7 +135,9 @@ namespace UnityGame.App.Gacha
 
         void IReceiveMessage.OnReceive()
         {
-            // Restarts from the delay step, even in the middle of an animation.
+            // Restarts from the delay step with a fresh timer and round count, even in the middle of an animation.
+            _Timer = 0f;
+            _LoopCount = 0;
             _Update = UpdateDelay;
         }
     }

@@ -71,7 +71,7 @@ namespace UnityGame.App.Manager
 
             public int TicketNormal
             {
-                get { return _Protector.Mask(_TicketNormal) + TicketNormalAdd; }
+                get { return _Protector.Mask(_TicketNormal); }
                 set { _TicketNormal = _Protector.Mask(value); }
             }
 

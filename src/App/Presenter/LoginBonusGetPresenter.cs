@@ -30,6 +30,7 @@ namespace UnityGame.App.Presenter
         {
             var dispose = (System.IDisposable)null;
             var campaign_exchange_num = 0;
+            var disposeCampaign = (System.IDisposable)null;
             OnOpen().Subscribe(_ =>
             {
                 Network.Api.LoginBonusItem item = _PopupParam.GetParam<Network.Api.LoginBonusItem>();
@@ -94,7 +95,8 @@ namespace UnityGame.App.Presenter
                     }
                 });
 
-                GameObject.FindWithTag("Campaign").GetComponent<Campaign>().OnStream().Where(x => x != null && x.Campaign != null).Subscribe(x => 
+                disposeCampaign?.Dispose();
+                disposeCampaign = GameObject.FindWithTag("Campaign").GetComponent<Campaign>().OnStream().Where(x => x != null && x.Campaign != null).Subscribe(x => 
                 {
                     campaign_exchange_num = x.Campaign.exchange_console.count;
                 }).AddTo(this);

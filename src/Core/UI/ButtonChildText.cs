@@ -28,7 +28,7 @@ namespace UnityGame.Core.UI
             }
             else
             {
-                _Text.SetColorA(_Button.colors.disabledColor.a);
+                _Text.SetColorA((_Button ? _Button.colors : ColorBlock.defaultColorBlock).disabledColor.a);
                 if (_Outline) _Outline.enabled = false;
                 _Update = UpdateDisable;
             }
@@ -38,7 +38,7 @@ namespace UnityGame.Core.UI
         {
             if (!Interactable)
             {
-                _Text.SetColorA(_Button.colors.disabledColor.a);
+                _Text.SetColorA((_Button ? _Button.colors : ColorBlock.defaultColorBlock).disabledColor.a);
                 if (_Outline) _Outline.enabled = false;
                 _Update = UpdateDisable;
             }

@@ -154,9 +154,10 @@ namespace UnityGame.Core.UI
             IsShow = false;
             CloseAnim(() =>
             {
+                if (IsShow) return; // 閉じる途中で開き直された
                 _UI.SetActive(false);
                 _PopupParam?.CallClose();
-                _PopupParam = null;
+                if (!IsShow) _PopupParam = null; // CallCloseで開き直された時は新しいParamを残す
             });
             if (!_IsIgnoreCloseSe)
             {
