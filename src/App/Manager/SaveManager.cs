@@ -27,7 +27,7 @@ namespace UnityGame.App.Manager
         [System.Serializable]
         public class GameData
         {
-            public int Coin = 150;
+            public int Coin = Define.InitialSetCoin;
             public int GameOverRetry = 0;
             public int StartPlayStageNo = 1;
             public List<ShopData> Shop = new List<ShopData>();
@@ -334,9 +334,9 @@ namespace UnityGame.App.Manager
                 Gacha.Guid = System.Guid.NewGuid().ToString();
             }
 
-            if (Game.Stage.Count < 500)
+            if (Game.Stage.Count < Scene.Stage.MaxStage)
             {
-                Enumerable.Range(0, 500 - Game.Stage.Count).ToList().ForEach((_) =>
+                Enumerable.Range(0, Scene.Stage.MaxStage - Game.Stage.Count).ToList().ForEach((_) =>
                 {
                     Game.Stage.Add(new StageData());
                 });

@@ -55,7 +55,7 @@ namespace UnityGame.App.Manager {
                 this.Show(nameof(UnityGame.App.Action.Presenter.GameClear));
             }).AddTo(parent);
        
-            UnityGame.App.Manager.SoundManager.Instance.PlayBgm(SoundManager.Bgm.Clear, 0.5f);
+            UnityGame.App.Manager.SoundManager.Instance.PlayBgm(SoundManager.Bgm.Clear, SoundManager.FadeSec);
             UnityGame.App.Manager.SoundManager.Instance.PlaySe(SoundManager.Se.VcClear1);
 
         }

@@ -19,8 +19,8 @@ namespace UnityGame.Utility.Adjuster
             }
 
             var y = ScreenUtility.GetDensity() * OffsetY;
-            var y_other = (1920f / Resolution.DefaultHeight) * y;
-            y = ScreenUtility.IsVerticallyLong() ? (1080f / Resolution.DefaultWidth) * y : y_other;
+            var y_other = (Resolution.ScreenH / Resolution.DefaultHeight) * y;
+            y = ScreenUtility.IsVerticallyLong() ? (Resolution.ScreenW / Resolution.DefaultWidth) * y : y_other;
             y = ScreenUtility.IsVerticallyLong() ? y + ScreenUtility.ScalingWidth((int)ScreenUtility.SafeAreaMarginFooter) : y;
             gameObject.GetRectTransform().SetAnchoredPositionY(y);
         }

@@ -48,7 +48,7 @@ namespace UnityGame.App.Action.Presenter
             List<int> releaseNo = new List<int>();
             if (levelType != UnityStage.Level.DEBUG)
             {
-                for (int i = 1; i <= 3; i++)
+                for (int i = 1; i <= Define.ClearReleaseStageCount; i++)
                 {
                     if (data.Order.FindAll(x => x.Level.Equals(levelType)).Exists(x => x.LevelNo.Equals(levelNo + i)))
                     {
@@ -129,7 +129,7 @@ namespace UnityGame.App.Action.Presenter
                 if (Define.DisableAdInterstitial(levelNo))
                 {
                     _ShowCount++;
-                    if (_ShowCount % 2 == 0 && UnityGame.Ad.IS.AdInterstitial._IsLoad)
+                    if (_ShowCount % Define.Ad.InterstitialGameClearCount == 0 && UnityGame.Ad.IS.AdInterstitial._IsLoad)
                     {
                         AdInterstitial.Show();
                     }
@@ -167,7 +167,7 @@ namespace UnityGame.App.Action.Presenter
                     canvasGroup.interactable = false;
                 });
                 // レビュー
-                if (_ShowCount >= 5 && !SaveManager.Instance.Config.IsReview)
+                if (_ShowCount >= Define.ReviewClearCount && !SaveManager.Instance.Config.IsReview)
                 {
                     UIManager.Instance?.ShowReview(this);
                     SaveManager.Instance.Config.IsReview = true;

@@ -58,9 +58,7 @@ namespace UnityGame.App.Action.Presenter
 
         private void Start()
         {
-            // The unlock price of 100 coins is written as a literal here and in every check below,
-            // so all of them must change together.
-            _TextReleaseCoin.text = string.Format("-{0}", 100);
+            _TextReleaseCoin.text = string.Format("-{0}", Define.HintSetCoin);
             // page is 1-based. pageMax stays 1 when the stage has no hint prefab, so the screen
             // shows "1/1" and the release button stays hidden.
             int page = 1;
@@ -133,15 +131,15 @@ namespace UnityGame.App.Action.Presenter
                 {
                     // Sprite 0 is the coin variant and sprite 1 the ad variant. The price text is
                     // hidden when the player cannot pay.
-                    _BtnRelease.image.sprite = Coin >= 100 ? _ReleaseImage[0] : _ReleaseImage[1];
-                    _TextReleaseCoin.gameObject.SetActive(Coin >= 100);
+                    _BtnRelease.image.sprite = Coin >= Define.HintSetCoin ? _ReleaseImage[0] : _ReleaseImage[1];
+                    _TextReleaseCoin.gameObject.SetActive(Coin >= Define.HintSetCoin);
                     // The animator is re-enabled here because an unlock disables it.
                     _Anim.enabled = true;
                 }
                 _BtnRelease.gameObject.SetActive(!isUnlocks[page - 1] && prefab != null);
                 // With 100 or more coins, a locked page can always be unlocked. Otherwise it can
                 // be unlocked only once a rewarded video is loaded.
-                _BtnRelease.interactable = Coin >= 100 ? !isUnlocks[page - 1] : isLoadedVideo && !isUnlocks[page - 1]; //解放可能
+                _BtnRelease.interactable = Coin >= Define.HintSetCoin ? !isUnlocks[page - 1] : isLoadedVideo && !isUnlocks[page - 1]; //解放可能
 
             });
             // Initial draw, so the screen is correct before it opens.
@@ -160,7 +158,7 @@ namespace UnityGame.App.Action.Presenter
                 _BtnRetry.gameObject.SetActive(_Type == Type.GameOver);
 
                 //    4回に1回インタースティシャル広告表示
-                if(GameOver._ShowCount % 4 == 0 && Ad.IS.AdInterstitial._IsLoad)
+                if(GameOver._ShowCount % Define.Ad.InterstitialGameOverCount == 0 && Ad.IS.AdInterstitial._IsLoad)
                 {
                     // The ad is shown when GameOver._ShowCount is 0, 4, 8 … and an interstitial is
                     // loaded. The count is only read here.
@@ -220,11 +218,11 @@ namespace UnityGame.App.Action.Presenter
                 };
 
                 //解放
-                if (Coin >= 100)
+                if (Coin >= Define.HintSetCoin)
                 {
                     act();
                     // Coins are deducted and saved only on this path. The ad path costs nothing.
-                    Coin -= 100;
+                    Coin -= Define.HintSetCoin;
                     SaveManager.Instance.Save();
                 }
                 else
