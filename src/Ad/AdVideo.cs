@@ -67,8 +67,6 @@ namespace UnityGame.Ad
             if (_Instance == null) return;
             _Instance._IsComplete = false;
             _Instance._IsCloseAct = closeAct;
-            _Instance._CompleteCallback = null;
-            _Instance._FailedCallback = null;
             _Instance._CompleteCallback = completeCb;
             _Instance._FailedCallback = failedCb;
             _Instance.ShowAd();

@@ -92,7 +92,7 @@ namespace UnityGame.Core
                 for (int i = 0; i < pool.Num; i++)
                 {
                     var audio = obj.AddComponent<AudioSource>();
-                    audio.clip = Instantiate(pool.Clip) as AudioClip;
+                    audio.clip = Instantiate(pool.Clip);
                     audio.playOnAwake = false;
                     // 3だったらLoopしない
                     if (index != 3)
@@ -124,7 +124,7 @@ namespace UnityGame.Core
                 for (int i = 0; i < pool.Num; i++)
                 {
                     var audio = obj.AddComponent<AudioSource>();
-                    audio.clip = Instantiate(pool.Clip) as AudioClip;
+                    audio.clip = Instantiate(pool.Clip);
                     audio.playOnAwake = false;
                     tmp.Add(audio);
                 }

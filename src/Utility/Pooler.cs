@@ -27,7 +27,7 @@ namespace UnityGame.Utility
 
             for( int i = 0; i < num; ++i )
             {
-                var obj = Object.Instantiate( _Original ) as GameObject;
+                var obj = Object.Instantiate( _Original );
 
                 obj.transform.SetParent( _Parent, false );
                 obj.SetActive( false );
@@ -50,7 +50,7 @@ namespace UnityGame.Utility
                     return null;
                 }
 
-                ret = Object.Instantiate( _Original ) as GameObject;
+                ret = Object.Instantiate( _Original );
 
                 ret.transform.SetParent( _Parent, false );
             }

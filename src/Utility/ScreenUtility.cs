@@ -18,7 +18,7 @@ namespace UnityGame.Utility
         /// <param name="w">基準解像度X</param>
         public static int ScalingWidth(int w)
 		{
-			return (int)((float)Screen.width / Resolution.ScreenW * w);
+			return (int)(Screen.width / Resolution.ScreenW * w);
 		}
 		
         /// <summary>
@@ -28,7 +28,7 @@ namespace UnityGame.Utility
         /// <param name="w">w.</param>
 		public static int ScalingWidth2(int w)
 		{
-			return (int)((float)Resolution.ScreenW / Screen.width * w);
+			return (int)(Resolution.ScreenW / Screen.width * w);
 		}
 		
 		/// <summary>
@@ -38,7 +38,7 @@ namespace UnityGame.Utility
 		/// <param name="h">基準解像度Y</param>
 		public static int ScalingHeight(int h)
 		{
-			return (int)((float)Screen.height / Resolution.ScreenH * h);
+			return (int)(Screen.height / Resolution.ScreenH * h);
 		}
 		
 		/// <summary>
@@ -47,7 +47,7 @@ namespace UnityGame.Utility
 		/// <returns>ネイティブの解像度X</returns>
 		public static int GetNativeWidth()
 		{
-			return (int)((float)Screen.width / GetDensity());
+			return (int)(Screen.width / GetDensity());
 		}
 		
 		/// <summary>
@@ -56,7 +56,7 @@ namespace UnityGame.Utility
 		/// <returns>ネイティブの解像度Y</returns>
 		public static int GetNativeHeight()
 		{
-			return (int)((float)Screen.height / GetDensity());
+			return (int)(Screen.height / GetDensity());
 		}
 		
 		/// <summary>
@@ -66,7 +66,7 @@ namespace UnityGame.Utility
 		public static float ScalingAspect()
 		{
 			float aspect = 9f / 16f;
-			return (float)Screen.width / (float)Screen.height / aspect;
+			return (float)Screen.width / Screen.height / aspect;
 		}
 		
 		/// <summary>
@@ -76,7 +76,7 @@ namespace UnityGame.Utility
 		public static float ScalingAspect2()
 		{
 			float aspect = 9f / 16f;
-			float aspect2 = (float)Screen.width / (float)Screen.height;
+			float aspect2 = (float)Screen.width / Screen.height;
 			return aspect / aspect2;
 		}
 		
@@ -89,7 +89,7 @@ namespace UnityGame.Utility
 		{
 			if (_Density == null)
 			{
-				_Density = new float?(Plugins.GetDensity());
+				_Density = Plugins.GetDensity();
 			}
 			return _Density.Value;
 		}
@@ -105,7 +105,7 @@ namespace UnityGame.Utility
 		{
 			if (_ScreenScale == null)
 			{
-				_ScreenScale = new float?(Plugins.GetScreenScale());
+				_ScreenScale = Plugins.GetScreenScale();
 			}
 			return _ScreenScale.Value;
 		}
@@ -134,7 +134,7 @@ namespace UnityGame.Utility
 		/// <returns>The vertically long.</returns>
 		public static bool IsVerticallyLong()
 		{
-			return (float)Screen.width / (float)Screen.height <= 0.5f;
+			return (float)Screen.width / Screen.height <= 0.5f;
 		}
 	}
 }

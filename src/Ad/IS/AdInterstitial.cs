@@ -45,7 +45,6 @@ namespace UnityGame.Ad.IS
 
             _ShowCount++;
                         
-            ClosedAct = null;
             ClosedAct = act;
         }
 

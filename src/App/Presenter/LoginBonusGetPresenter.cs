@@ -28,9 +28,9 @@ namespace UnityGame.App.Presenter
 
         private void Start()
         {
-            var dispose = (System.IDisposable)null;
+            System.IDisposable dispose = null;
             var campaign_exchange_num = 0;
-            var disposeCampaign = (System.IDisposable)null;
+            System.IDisposable disposeCampaign = null;
             OnOpen().Subscribe(_ =>
             {
                 Network.Api.LoginBonusItem item = _PopupParam.GetParam<Network.Api.LoginBonusItem>();
@@ -73,7 +73,7 @@ namespace UnityGame.App.Presenter
                         SaveManager.Instance.Save();
 
                         var param = new PopupParam();
-                        param.SetClose(new UnityAction(this.Close));
+                        param.SetClose(Close);
                         UIManager.Instance.Show(nameof(GetGamePresenter), param);
                     }
                     else

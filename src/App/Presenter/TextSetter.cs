@@ -180,7 +180,7 @@ namespace UnityGame.App.Presenter
         /// </summary>
         public void SetText()
         {
-            Language language = (Language)Enum.ToObject(typeof(Language), _LanguageNum);
+            Language language = (Language)_LanguageNum;
             
             // 言語別の設定
             if (_LangSetting(language)._SetUp)

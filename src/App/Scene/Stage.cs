@@ -66,7 +66,7 @@ namespace UnityGame.App.Scene {
         }
 
         public static Level LastLevel {
-            get { return (Level)Enum.ToObject(typeof(Level), MaxLevelNum); }
+            get { return (Level)MaxLevelNum; }
         }
 
         /// <summary>

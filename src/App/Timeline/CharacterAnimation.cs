@@ -11,7 +11,7 @@ namespace UnityGame.App.Timeline
         
         private void Start()
         {
-            var anim = (System.Action)(() => { });
+            System.Action anim = null;
             anim = () =>
             {
                 LeanTween.moveLocalY(this.gameObject, _OffsetY, _Sec).setDelay(_Delay).setLoopPingPong(1);

@@ -52,8 +52,7 @@ namespace UnityGame.App.Action.Presenter
                 {
                     if (data.Order.FindAll(x => x.Level.Equals(levelType)).Exists(x => x.LevelNo.Equals(levelNo + i)))
                     {
-                        int v = data.Order.FindAll(x => x.Level.Equals(levelType)).Find(x => x.LevelNo.Equals(levelNo + i)).StageNo;
-                        releaseNo.Add(v);
+                        releaseNo.Add(data.Order.FindAll(x => x.Level.Equals(levelType)).Find(x => x.LevelNo.Equals(levelNo + i)).StageNo);
                     }
                 }
             }
@@ -70,7 +69,7 @@ namespace UnityGame.App.Action.Presenter
                 {
                     var nextLevelAbs = (int)levelType;
                     nextLevelAbs = nextLevelAbs >= UnityStage.MaxLevelNum ? 1 : nextLevelAbs + 1;
-                    nextLevel = (UnityStage.Level)System.Enum.ToObject(typeof(UnityStage.Level), nextLevelAbs);
+                    nextLevel = (UnityStage.Level)nextLevelAbs;
                 }
                 nextLevelNo = 1;
                 nextStageNo = data.Order.FindAll(x => x.Level.Equals(nextLevel)).Find(x => x.LevelNo.Equals(nextLevelNo)).StageNo;
@@ -78,13 +77,9 @@ namespace UnityGame.App.Action.Presenter
             }
             _BtnNext?.OnClickAsObservable().Where(_ => nextStageNo > 0).Take(1).Subscribe(_ =>
             {
-                System.Action act = () =>
-                {
-                    Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
-                    Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
-                    Core.Singleton<SceneManager>.Instance.Change("Stage" + nextStageNo);
-                };
-                act();
+                Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
+                Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
+                Core.Singleton<SceneManager>.Instance.Change("Stage" + nextStageNo);
                 canvasGroup.interactable = false;
             });
             // ルーレット
@@ -146,24 +141,16 @@ namespace UnityGame.App.Action.Presenter
                 if (hub._BtnRetry.HasComponent<SceneReload>()) { hub._BtnRetry.GetComponent<SceneReload>()._Disposable.Dispose(); }
                 hub._BtnHome.OnClickAsObservable().Take(1).ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(x =>
                 {
-                    System.Action act = () =>
-                    {
-                        SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
-                        Core.Singleton<SceneManager>.Instance.Change("Top");
-                    };
-                    act();
+                    SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
+                    Core.Singleton<SceneManager>.Instance.Change("Top");
                     canvasGroup.interactable = false;
                 });
                 hub._BtnRetry.OnClickAsObservable().Take(1).ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(x =>
                 {
                     Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Retry, stage.LevelType, stage.LevelNo);
                     SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
-                    System.Action act = () =>
-                    {
-                        Time.timeScale = 1.0f;
-                        StartCoroutine(WaitLoadScene());
-                    };
-                    act();
+                    Time.timeScale = 1.0f;
+                    StartCoroutine(WaitLoadScene());
                     canvasGroup.interactable = false;
                 });
                 // レビュー

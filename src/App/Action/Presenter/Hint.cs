@@ -116,7 +116,7 @@ namespace UnityGame.App.Action.Presenter
                     // The page number becomes an Adbrix type by numeric value, so page 2 maps to
                     // the member whose value is 2. This fires on every redraw of an unlocked page,
                     // including redraws caused by ad-load changes.
-                    Analytics.Adbrix.Retention((Analytics.Adbrix.Type)System.Enum.ToObject(typeof(Analytics.Adbrix.Type), page),
+                    Analytics.Adbrix.Retention((Analytics.Adbrix.Type)page,
                                                 stage.LevelType,
                                                 stage.LevelNo
                                                 );
@@ -190,14 +190,10 @@ namespace UnityGame.App.Action.Presenter
                     
                     //scene復旧
                     SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
-                    System.Action reload = () =>
-                    {
-                        // Time scale is forced back to 1 first, because the screen may have been
-                        // opened while play was paused.
-                        Time.timeScale = 1;
-                        StartCoroutine(WaitLoadScene()); //stageNoの順にstockのsceneを参照しているため1フレーム遅らせる
-                    };
-                    reload();
+                    // Time scale is forced back to 1 first, because the screen may have been
+                    // opened while play was paused.
+                    Time.timeScale = 1;
+                    StartCoroutine(WaitLoadScene()); //stageNoの順にstockのsceneを参照しているため1フレーム遅らせる
                     // Blocks all input during the one-frame wait before the reload.
                     canvasGroup.interactable = false;
                 });
