@@ -88,7 +88,7 @@ namespace UnityGame.Core
             int index = 0;
             foreach (var pool in _PoolBgm)
             {
-                var tmp = new List<AudioSource>();
+                var sources = new List<AudioSource>();
                 for (int i = 0; i < pool.Num; i++)
                 {
                     var audio = obj.AddComponent<AudioSource>();
@@ -103,10 +103,10 @@ namespace UnityGame.Core
                     {
                         audio.loop = false;
                     }
-                    tmp.Add(audio);
+                    sources.Add(audio);
                 }
                 index++;
-                _Bgm.Add(tmp);
+                _Bgm.Add(sources);
             }
 
             // SE用のAudioSourceを生成し、配列に格納する
@@ -120,15 +120,15 @@ namespace UnityGame.Core
                     _Se.Add(null);
                     continue;
                 }
-                var tmp = new List<AudioSource>();
+                var sources = new List<AudioSource>();
                 for (int i = 0; i < pool.Num; i++)
                 {
                     var audio = obj.AddComponent<AudioSource>();
                     audio.clip = Instantiate(pool.Clip);
                     audio.playOnAwake = false;
-                    tmp.Add(audio);
+                    sources.Add(audio);
                 }
-                _Se.Add(tmp);
+                _Se.Add(sources);
             }
         }
 

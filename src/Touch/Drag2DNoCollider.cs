@@ -24,12 +24,12 @@ namespace UnityGame.Touch
 			var dragStartStream = this.UpdateAsObservable()
 				.Where(_ => Input.GetMouseButtonDown(0))
 				.Do(_ => { on = true; })
-				.Do(hit => _StreamDragStart.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)));
+				.Do(_ => _StreamDragStart.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)));
 
 			var dragEndStream = this.UpdateAsObservable()
 				.Where(_ => Input.GetMouseButtonUp(0))
 				.Where(_ => on)
-				.Do(pos => _StreamDragEnd.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
+				.Do(_ => _StreamDragEnd.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
 				.Do(__ => on = false)
 				.Select(_ => true);
 
@@ -38,7 +38,7 @@ namespace UnityGame.Touch
 				.SkipUntil(dragStartStream)
 				.TakeUntil(dragEndStream)
 				.RepeatUntilDestroy(this)
-				.Subscribe(pos => _StreamDrag.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
+				.Subscribe(_ => _StreamDrag.OnNext(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
 				.AddTo(gameObject);
 		}
 

@@ -10,7 +10,7 @@ namespace UnityGame.Utility
         public static int DefaultHeight { get; set; } = Screen.height;
 
         // NOTE: ANDROID  30fpsで設定しているため。。
-        private const int FrateRate = 30;
+        private const int FrameRate = 30;
 
         private void Awake()
         {
@@ -18,7 +18,7 @@ namespace UnityGame.Utility
             DefaultHeight = Screen.height;
             
 			QualitySettings.vSyncCount = 0;
-            Application.targetFrameRate = FrateRate;
+            Application.targetFrameRate = FrameRate;
         }
     }
 }

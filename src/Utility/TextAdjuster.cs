@@ -15,17 +15,17 @@ namespace UnityGame.Utility
         {
             var rect = gameObject.GetRectTransform();
             var text = gameObject.GetText();
-            var tmpFontSize = text.fontSize;
-            var tmpText = text.text;
-            var tmpText1 = "";
+            var defaultFontSize = text.fontSize;
+            var fittedText = text.text;
+            var sizedText = "";
             var isUpdate = true;
 
             gameObject.LateUpdateAsObservable()
-                .Where(_ => isUpdate || !(tmpText1.Equals(text.text)))
+                .Where(_ => isUpdate || !(sizedText.Equals(text.text)))
                 .Subscribe(_ =>
                 {
                     isUpdate = false;
-                    tmpText1 = text.text;
+                    sizedText = text.text;
                     var sizeDelta = rect.sizeDelta;
                     sizeDelta.x = text.preferredWidth;
                     sizeDelta.y = text.preferredHeight;
@@ -34,12 +34,12 @@ namespace UnityGame.Utility
 
             gameObject.UpdateAsObservable()
                 .Where(_ => _IsLimitWidth == true)
-                .Where(x => !(tmpText.Equals(text.text)))
+                .Where(x => !(fittedText.Equals(text.text)))
                 .Subscribe(_ =>
                 {
                     isUpdate = true;
-                    tmpText = text.text;
-                    text.fontSize = tmpFontSize;
+                    fittedText = text.text;
+                    text.fontSize = defaultFontSize;
                     for (var fontSize = text.fontSize - 1; fontSize >= 0; fontSize--)
                     {
                         if (text.preferredWidth < _LimitWidth)

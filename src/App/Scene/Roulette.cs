@@ -140,12 +140,12 @@ namespace UnityGame.App.Scene
                             // The award is saved before the count-up, so it is kept even if the
                             // scene is left mid-animation.
                             Coin = Coin + GetCoin[coin_index];
-                            int _coin = Coin;
+                            int newCoin = Coin;
                             SaveManager.Instance.Save();
 
                             // Only the displayed number counts up from the old total to the new
                             // one.
-                            var tween = DOTween.To(() => coin, (n) => coin = n, _coin, 1.0f).SetEase(Ease.OutCubic).OnUpdate(() =>
+                            var tween = DOTween.To(() => coin, (n) => coin = n, newCoin, 1.0f).SetEase(Ease.OutCubic).OnUpdate(() =>
                             {
                                 this._TextCoin.text = string.Format("{0}",coin);
                             });

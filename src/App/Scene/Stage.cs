@@ -145,7 +145,7 @@ namespace UnityGame.App.Scene {
 
 
         protected override void Init() {
-            var g = SaveManager.Instance.Game;
+            var game = SaveManager.Instance.Game;
 
             //ステージ番号取得
             var sceneName = gameObject.scene.name;
@@ -154,20 +154,20 @@ namespace UnityGame.App.Scene {
             }
 
             //相対データ取得
-            var d = UnityGame.Core.Singleton<UnityGame.App.Manager.DataManager>.Instance._DataStage;
-            var index = d.Order.FindIndex(x => x.StageNo.Equals(this.StageNo));
-            var levelType = d.Order[index].Level;
-            var levelNo = d.Order[index].LevelNo;
+            var data = DataManager.Instance._DataStage;
+            var index = data.Order.FindIndex(x => x.StageNo.Equals(this.StageNo));
+            var levelType = data.Order[index].Level;
+            var levelNo = data.Order[index].LevelNo;
 
             LevelType = levelType;
             LevelNo = levelNo;
 
-            g.StartPlayStageNo = StageNo;
+            game.StartPlayStageNo = StageNo;
 
-            if (!g.Stage[StageNo].IsEnter) {
+            if (!game.Stage[StageNo].IsEnter) {
                 Analytics.GameAnalytics.NewProgressionEvent(Analytics.GameAnalytics.Status.Start, LevelType.ToString(),
                     levelNo.ZeroFill(4), "Level_Progress");
-                g.Stage[StageNo].IsEnter = true;
+                game.Stage[StageNo].IsEnter = true;
                 SaveManager.Instance.Save();
             }
 
@@ -199,7 +199,7 @@ namespace UnityGame.App.Scene {
         }
 
         void Start() {
-            var stageNo = SaveManager.Instance.Game.Stage[StageNo].CheckPointNo;
+            var checkPointNo = SaveManager.Instance.Game.Stage[StageNo].CheckPointNo;
 
 
             //起動時アクション実行
@@ -213,7 +213,7 @@ namespace UnityGame.App.Scene {
 
             if (_CheckPointList != null) {
                 _CheckPointList.ForEach(x => {
-                    if (stageNo == x._No) {
+                    if (checkPointNo == x._No) {
                         //アクション実行
                         x._Action.ForEach(action => {
                             if (!ReferenceEquals(action, null)) {

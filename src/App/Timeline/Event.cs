@@ -12,11 +12,11 @@ namespace UnityGame.App.Timeline
         
         public override Playable CreatePlayable(PlayableGraph graph, GameObject go)
         {
-            var playableAsset = ScriptPlayable<EventSend>.Create(graph);
+            var playable = ScriptPlayable<EventSend>.Create(graph);
 
-            var evntSend = playableAsset.GetBehaviour();
-            evntSend.Event = _Event.Resolve(graph.GetResolver());
-            return playableAsset;
+            var eventSend = playable.GetBehaviour();
+            eventSend.Event = _Event.Resolve(graph.GetResolver());
+            return playable;
         }
     }
 

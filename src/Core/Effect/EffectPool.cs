@@ -6,18 +6,18 @@ namespace UnityGame.Core.Effect
     public class EffectPool : ObjectPool<EffectBase>
     {
         private readonly GameObject _Prefab;
-        private readonly Transform _ParenTransform;
+        private readonly Transform _ParentTransform;
         
-        public EffectPool(Transform parenTransform, GameObject prefab)
+        public EffectPool(Transform parentTransform, GameObject prefab)
         {
-            _ParenTransform = parenTransform;
+            _ParentTransform = parentTransform;
             _Prefab = prefab;
         }
 
         protected override EffectBase CreateInstance()
         {
             var effect = Object.Instantiate(_Prefab);
-            effect.transform.SetParent(_ParenTransform);
+            effect.transform.SetParent(_ParentTransform);
             return effect.GetComponent<EffectBase>();
         }
     }

@@ -10,7 +10,7 @@ namespace UnityGame.Core.UI
         UnityAction _CallbackClose = null;
         UnityAction _CallbackDecide = null;
         UnityAction _CallbackCancel = null;
-        object _ArgmentObject { get; set; }
+        object _ArgumentObject { get; set; }
         public UIBase UIBase { get; set; } = null;
         /// <summary>アクションのセットを行う</summary>
         ///-------------------------------------------------------------------------------
@@ -44,12 +44,12 @@ namespace UnityGame.Core.UI
         ///-------------------------------------------------------------------------------
         public PopupParam SetParam<T>(T obj)
         {
-            _ArgmentObject = obj;
+            _ArgumentObject = obj;
             return this;
         }
         /// <summary>パラメータを取り出す</summary>
         ///-------------------------------------------------------------------------------
-        public T GetParam<T>() { return (T)_ArgmentObject;  }
+        public T GetParam<T>() { return (T)_ArgumentObject;  }
         /// <summary>実行したら（遷移アニメーションが綺麗な状態の時）呼ぶと安全</summary>
         ///-------------------------------------------------------------------------------
         public void CallOpen()
