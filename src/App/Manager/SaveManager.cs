@@ -342,7 +342,7 @@ namespace UnityGame.App.Manager
                 });
             }
 
-            Singleton<DataManager>.Instance?._DataStage?.Order.FindAll(x => x.LevelNo <= Define.InitialReleaseStageCount).ForEach(x => Game.Stage[x.StageNo].IsRelease = true);
+            DataManager.Instance?._DataStage?.Order.FindAll(x => x.LevelNo <= Define.InitialReleaseStageCount).ForEach(x => Game.Stage[x.StageNo].IsRelease = true);
             Enum.GetValues(typeof(Data.DataShop.Type)).Cast<Data.DataShop.Type>().Where(t => !Game.Shop.Exists(x => x.Index == (int)t)).ToList()
                 .ForEach(t => Game.Shop.Add(new ShopData() { Index = (int)t, IsReleased = t == Data.DataShop.Type.Default, IsSet = t == Data.DataShop.Type.Default }));
         }

@@ -26,7 +26,7 @@ namespace UnityGame.App.Presenter
 
         private void Start()
         {
-            DefaultOpenData data = Singleton<SceneManager>.Instance?.GetParam(gameObject.scene.name) as DefaultOpenData;
+            DefaultOpenData data = SceneManager.Instance?.GetParam(gameObject.scene.name) as DefaultOpenData;
             if (data != null)
             {
                 SetDefaultOpen(data.Code);

@@ -84,14 +84,14 @@ namespace UnityGame.App.Presenter
 
                 OnDecideObservable().Take(1).Subscribe(__ =>
                 {
-                    if (Singleton<SceneManager>.Instance.ActiveName.Equals(nameof(Collection)))
+                    if (SceneManager.Instance.ActiveName.Equals(nameof(Collection)))
                     {
                         GameObject target = GameObject.FindWithTag("Collection");
                         target.GetComponent<Collection>().SetDefaultOpen(item.code);
                     }
                     else
                     {
-                        Singleton<SceneManager>.Instance.Change(nameof(Collection), true, new Collection.DefaultOpenData() { Code = item.code });
+                        SceneManager.Instance.Change(nameof(Collection), true, new Collection.DefaultOpenData() { Code = item.code });
                     }
                 });
 

@@ -89,7 +89,7 @@ namespace UnityGame.App.Presenter
                 Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, Level, _Index + 1);
                 Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, Level, _Index + 1);
 
-                Singleton<SceneManager>.Instance?.Change($"Stage{_StageNo}", true, null);
+                SceneManager.Instance?.Change($"Stage{_StageNo}", true, null);
             });
         }
 

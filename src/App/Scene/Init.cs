@@ -18,21 +18,21 @@ namespace UnityGame.App.Scene
             if (!SaveManager.Instance.Config.IsOpning)
             {
                 SaveManager.Instance.Config.IsOpning = true;
-                SaveManager.Instance.Game.StartPlayStageNo = Singleton<DataManager>.Instance._DataStage.Order.FindAll(x => x.Level.Equals(Stage.Level.EASY)).First().StageNo;
+                SaveManager.Instance.Game.StartPlayStageNo = DataManager.Instance._DataStage.Order.FindAll(x => x.Level.Equals(Stage.Level.EASY)).First().StageNo;
                 SaveManager.Instance.Save();
 
                 Analytics.Adbrix.FirstTimeExperience($"{Application.version}-0-000-0");
                 Analytics.Adbrix.Retention($"{Application.version}-0-000-0");
 
-                int stage = Singleton<DataManager>.Instance._DataStage.Order.Find(x => x.Level.Equals(Stage.Level.EASY)).StageNo;
+                int stage = DataManager.Instance._DataStage.Order.Find(x => x.Level.Equals(Stage.Level.EASY)).StageNo;
                 Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, Stage.Level.EASY, 1);
                 Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, Stage.Level.EASY, 1);
 
-                Singleton<SceneManager>.Instance?.Change($"Stage{stage}", true, null);
+                SceneManager.Instance?.Change($"Stage{stage}", true, null);
             }
             else
             {
-                Singleton<SceneManager>.Instance?.Change("Top", true, null);
+                SceneManager.Instance?.Change("Top", true, null);
             }
         }
 

@@ -19,7 +19,7 @@ namespace UnityGame.App.Scene
             {
                 SaveManager.Instance.Config.IsOpning = true;
                 SaveManager.Instance.Save();
-                Singleton<UnityGame.App.Manager.SceneManager>.Instance?.Change($"Stage{_DataStage.Order[0].StageNo}", true, null);
+                SceneManager.Instance?.Change($"Stage{_DataStage.Order[0].StageNo}", true, null);
             };
 
             PlayableDirector pd = GetComponent<PlayableDirector>();

@@ -20,7 +20,7 @@ namespace UnityGame.App.Scene
             // Stored statically and run when cancel is pressed. A later call replaces the earlier
             // callback.
             _Action = act;
-            Core.Singleton<SceneManager>.Instance?.Change(nameof(Roulette), false);
+            SceneManager.Instance?.Change(nameof(Roulette), false);
             SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
             AdRectangle.Hide();
         }
@@ -220,13 +220,13 @@ namespace UnityGame.App.Scene
                 {
                     // The callback runs before the scene change.
                     _Action?.Invoke();
-                    var reScenes = Core.Singleton<SceneManager>.Instance._SceneList;
+                    var reScenes = SceneManager.Instance._SceneList;
                     // Returns to the previous scene only when Roulette is on top of _SceneList
                     // with another scene below it.
                     if(!reScenes.IsNullOrEmpty() && reScenes.Last() == nameof(Roulette)
                                                                         && reScenes.Count > 1)
                     {
-                        Core.Singleton<SceneManager>.Instance?.Change(reScenes[reScenes.Count - 2], true);
+                        SceneManager.Instance?.Change(reScenes[reScenes.Count - 2], true);
                     }
                     SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
                 });

@@ -73,7 +73,7 @@ namespace UnityGame.Core.UI
             }
 
             // Popupからの表示用処理
-            Singleton<PopupSystem>.Instance
+            PopupSystem.Instance
                 .StreamPopup
                 .Where(_ => gameObject.activeInHierarchy)
                 .Where(d => d.Param0.Equals(GetType().Name))
@@ -233,12 +233,12 @@ namespace UnityGame.Core.UI
 
         protected virtual void PlaySeDecide()
         {
-            Singleton<SoundSystem>.Instance?.PlaySe(0);
+            SoundSystem.Instance?.PlaySe(0);
         }
 
         protected virtual void PlaySeCancel()
         {
-            Singleton<SoundSystem>.Instance?.PlaySe(1);
+            SoundSystem.Instance?.PlaySe(1);
         }
 
         protected IObservable<OpenCloseType> OnOpen()

@@ -43,7 +43,7 @@ namespace UnityGame.App.Action.Presenter
             var stageNo = stage.StageNo;
             var levelNo = stage.LevelNo;
             var levelType = stage.LevelType;
-            DataStage data = Core.Singleton<DataManager>.Instance._DataStage;
+            DataStage data = DataManager.Instance._DataStage;
             var maxLevelNo = data.Order.FindLast(x => x.Level.Equals(levelType)).LevelNo;
             List<int> releaseNo = new List<int>();
             if (levelType != UnityStage.Level.DEBUG)
@@ -79,7 +79,7 @@ namespace UnityGame.App.Action.Presenter
             {
                 Analytics.Adbrix.FirstTimeExperience(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
                 Analytics.Adbrix.Retention(Analytics.Adbrix.Type.Select, nextLevel, nextLevelNo);
-                Core.Singleton<SceneManager>.Instance.Change("Stage" + nextStageNo);
+                SceneManager.Instance.Change("Stage" + nextStageNo);
                 canvasGroup.interactable = false;
             });
             // ルーレット
@@ -115,7 +115,7 @@ namespace UnityGame.App.Action.Presenter
             // ショップ
             _BtnShop.OnClickAsObservable().ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(_ =>
             {
-                Core.Singleton<SceneManager>.Instance.Change(nameof(Scene.Shop), false);
+                SceneManager.Instance.Change(nameof(Scene.Shop), false);
             });
             // ボタンが押されたら画面を遷移する(onOpen時に必要な情報を取得する)
             OnOpen().Subscribe(_ =>
@@ -142,7 +142,7 @@ namespace UnityGame.App.Action.Presenter
                 hub._BtnHome.OnClickAsObservable().Take(1).ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(x =>
                 {
                     SoundManager.Instance?.PlaySe(SoundManager.Se.Decide);
-                    Core.Singleton<SceneManager>.Instance.Change("Top");
+                    SceneManager.Instance.Change("Top");
                     canvasGroup.interactable = false;
                 });
                 hub._BtnRetry.OnClickAsObservable().Take(1).ThrottleFirst(System.TimeSpan.FromSeconds(.1f)).Subscribe(x =>
@@ -181,7 +181,7 @@ namespace UnityGame.App.Action.Presenter
         IEnumerator WaitLoadScene()
         {
             yield return null;
-            Core.Singleton<SceneManager>.Instance?.Reload();
+            SceneManager.Instance?.Reload();
         }
         //------------------------------------------------------------------------------
         IObservable<Unit> IObservableDefault.OnStream() => _StreamOpen ?? (_StreamOpen = new Subject<Unit>());

@@ -260,7 +260,7 @@ namespace UnityGame.App.Action.Presenter
         private IEnumerator WaitLoadScene()
         {
             yield return null;
-            Core.Singleton<SceneManager>.Instance?.Reload(); //1フレーム待ったリロード
+            SceneManager.Instance?.Reload(); //1フレーム待ったリロード
         }
 
         public void OnRetry()
